@@ -1,0 +1,14 @@
+using System;
+
+
+/// <summary>
+/// Serializable with no fields.
+/// </summary>
+[Serializable]
+public class JewelArrays {
+
+    public JewelArrays() {
+
+    }
+    
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Skips the base Init and its log.
+/// </summary>
+public class WindowPlanets : Window {
+	public override void Init()
+	{
+		base.InitComponents();
+	}
+}
