@@ -36,7 +36,8 @@ public class GameEditor : MonoBehaviour
     
     void initVars()
     {
-        
+        _configApp = new AppConfig();
+        _configGame = new GameConfig();
     }
     
     void initInputType()

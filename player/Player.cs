@@ -1,0 +1,369 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using Lean.Touch;
+
+/// <summary>
+/// Unity's player for this game: builds what the scene would hold, runs the frames and turns the
+/// device's input, one command a line, into the messages Unity and its plug-ins would send.
+/// </summary>
+public class Player
+{
+	public AppController		_appController;
+	public ScenesController		_scrScenes;
+	public GameObject			_goButtons;
+
+	private static readonly string[] _sSceneNames = { "0.SceneMenu", "1.SceneSelectLevel", "2.SceneGame", "3.SceneGamePause", "4.SceneGameOver", "5.SceneInstruction", "6.SceneAbout", "7.SceneLevel", "9.SceneLuckyWheel" };
+	private static readonly eScenes[] _eParents = { eScenes._eSceneMenu, eScenes._eSceneMenu, eScenes._eSceneGamePause, eScenes._eSceneGame, eScenes._eSceneSelectLevel, eScenes._eSceneMenu, eScenes._eSceneMenu, eScenes._eSceneSelectLevel, eScenes._eSceneMenu };
+
+	public static void Main(string[] args)
+	{
+		int _iSeed = Environment.TickCount;
+		for (int i = 0; i + 1 < args.Length; i++)
+		{
+			if (args[i] == "--seed") _iSeed = int.Parse(args[i + 1]);
+		}
+		Player _player = Start(_iSeed);
+		string _sLine;
+		while (!StandIn.QuitRequested && (_sLine = Console.ReadLine()) != null)
+		{
+			if (_sLine.Trim() == "quit") break;
+			string _sOut = _player.Run(_sLine);
+			if (_sOut.Length > 0) Console.Write(_sOut);
+		}
+	}
+
+	/// <summary>
+	/// Builds the root with AppController and the scene objects the blank scene gives, sets what no
+	/// blank can give (names, parent scenes, array sizes, cross-references, inspector values), then
+	/// activates the root so AppController.Awake starts the game.
+	/// </summary>
+	public static Player Start(int _iSeed)
+	{
+		StandIn.Reset();
+		UnityEngine.Random.InitState(_iSeed);
+
+		Player _player = new Player();
+		GameObject _goRoot = new GameObject("AppController");
+		_goRoot.SetActive(false);
+		AppController _app = _goRoot.AddComponent<AppController>();
+		_player._appController = _app;
+		_player._goButtons = _app._controllers._goControllerButtons;
+
+		GameObject _goCamera = _app._components._goMainCamera;
+		_goCamera.tag = "MainCamera";
+		_goCamera.GetComponent<Camera>();
+		_goCamera.transform.position = new Vector3(0, 0, -10);
+
+		ScenesController _scenes = _app._controllers._goControllerScenes.GetComponent<ScenesController>();
+		_player._scrScenes = _scenes;
+		GameObject[] _goScenes = { _scenes._scenes._goSceneMenu, _scenes._scenes._goSceneSelectLevel, _scenes._scenes._goSceneGame, _scenes._scenes._goSceneGamePause, _scenes._scenes._goSceneGameOver, _scenes._scenes._goSceneInstruction, _scenes._scenes._goSceneAbout, _scenes._scenes._goSceneLevel, _scenes._scenes._goSceneLuckyWheel };
+		Type[] _tScenes = { typeof(SceneMenu), typeof(SceneSelectLevel), typeof(SceneGame), typeof(SceneGamePause), typeof(SceneGameOver), typeof(SceneInstruction), typeof(SceneAbout), typeof(SceneLevel), typeof(SceneLuckyWheel) };
+		for (int i = 0; i < _goScenes.Length; i++)
+		{
+			_goScenes[i].name = _sSceneNames[i];
+			((Scene)_goScenes[i].GetComponent(_tScenes[i]))._eParentScene = _eParents[i];
+			_goScenes[i].SetActive(false);
+		}
+
+		setMenu(_goScenes[0].GetComponent<SceneMenu>());
+		setSelectLevel(_goScenes[1].GetComponent<SceneSelectLevel>());
+		setGame(_goScenes[2].GetComponent<Game>());
+		setGameOver(_goScenes[4].GetComponent<SceneGameOver>());
+		setLuckyWheel(_goScenes[8].GetComponent<SceneLuckyWheel>());
+
+		_goRoot.SetActive(true);
+		return _player;
+	}
+
+	private static GameObject child(GameObject _goParent, string _sName)
+	{
+		GameObject _go = new GameObject(_sName);
+		_go.transform.parent = _goParent.transform;
+		return _go;
+	}
+
+	// An Animation whose Play() without a name has a default clip to play.
+	private static GameObject withClip(GameObject _go)
+	{
+		Animation _anim = _go.GetComponent<Animation>();
+		if (_anim.clip == null) _anim.clip = new AnimationClip { name = _go.name };
+		return _go;
+	}
+
+	private static void setMenu(SceneMenu _menu)
+	{
+		_menu._components._goButtonGlints = new GameObject[] { withClip(child(_menu.gameObject, "Glint1")), withClip(child(_menu.gameObject, "Glint2")) };
+		child(_menu.gameObject, "Cloud").AddComponent<Clouds>().speed = 5;
+		child(_menu.gameObject, "SmallWisp").AddComponent<SmallWisp>();
+		child(_menu.gameObject, "Kuriatko").AddComponent<Kuriatko>();
+		child(_menu.transform.parent.gameObject, "FPSCounter").AddComponent<FPSCounter>();
+	}
+
+	private static void setSelectLevel(SceneSelectLevel _select)
+	{
+		int _iLevels = 0;
+		while (Resources.Load<TextAsset>("Stage_00/levels" + (_iLevels + 1)) != null) _iLevels++;
+		_select._components._goBtnLevels = new GameObject[_iLevels];
+
+		GameObject _goPrefab = _select._components._goBtnLevelPrefab;
+		Transform _t = _goPrefab.transform;
+		ButtonLevel _btn = _goPrefab.GetComponent<ButtonLevel>();
+		_btn._components._goUnlock = _t.Find("1.Content/3.Unlock").gameObject;
+		_btn._components._goLock = _t.Find("1.Content/2.Lock").gameObject;
+		_btn._components._goStar1 = _t.Find("1.Content/4.Stars/1.Star/1.Graphics").gameObject;
+		_btn._components._goStar2 = _t.Find("1.Content/4.Stars/2.Star/1.Graphics").gameObject;
+		_btn._components._goStar3 = _t.Find("1.Content/4.Stars/3.Star/1.Graphics").gameObject;
+		_btn._components._goFntLvlNum = _t.Find("1.Content/3.Unlock/TxtFnt").gameObject;
+		_btn._goSprButton = _t.Find("1.Content/1.Background/Graphics").gameObject;
+		child(_select.gameObject, "PackLine").AddComponent<SceneLevelsPackLineEff>();
+	}
+
+	private static void setGame(Game _game)
+	{
+		ScoreSystem _score = _game._scoreSystem;
+		_score._iScoreJewel = 20;
+		_score._iScoreVertical = 60;
+		_score._iScoreHorizontal = 60;
+		_score._iScoreAround = 80;
+		_score._iScoreSpektrum = 100;
+		_score._iScoreHorVerComb = 120;
+		_score._iScoreAroundComb = 150;
+		_score._iScoreDoubleAroundComb = 200;
+		_score._iScoreBlock = 50;
+		_score._iScoreBox = 40;
+		_score._iScoreCage = 30;
+		_score._iScoreHappyMmnt = 100;
+		_score._iScoreDownFall = 200;
+		_score._iScoreEscape = 200;
+	}
+
+	private static void setGameOver(SceneGameOver _over)
+	{
+		SceneGameOverComponents _c = _over._components;
+		withClip(_c._goSprStar1);
+		withClip(_c._goSprStar2);
+		withClip(_c._goSprStar3);
+		_c._goStoreStars = new GameObject[5];
+		_c._goStoreStarsRated = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+		{
+			_c._goStoreStars[i] = child(_c._goStoreRateWindow, (i + 1) + ".Star");
+			_c._goStoreStarsRated[i] = withClip(child(_c._goStoreRateWindow, (i + 1) + ".Rated"));
+		}
+	}
+
+	private static void setLuckyWheel(SceneLuckyWheel _wheel)
+	{
+		_wheel._components._goBtnSpin.name = "2.BtnSpin";
+		LuckyWheelController _controller = _wheel._components._goWheel.GetComponent<LuckyWheelController>();
+		_controller._goLuckyWheel = _wheel.gameObject;
+		_controller._goSelectors = new GameObject[8];
+		for (int i = 0; i < 8; i++) _controller._goSelectors[i] = withClip(child(_wheel._components._goWheel, "Selector" + (i + 1)));
+		_controller.animationCurves = new List<AnimationCurve> { AnimationCurve.EaseInOut(0, 0, 1, 1) };
+	}
+
+	/*************************************************
+	 * DEVICE INPUT
+	 */
+	public void Frames(int _iFrames)
+	{
+		for (int i = 0; i < _iFrames && !StandIn.QuitRequested; i++) StandIn.Frame();
+	}
+
+	/// <summary>Runs one command line, then one frame; returns what it prints.</summary>
+	public string Run(string _sLine)
+	{
+		string[] _sArgs = _sLine.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		string _sOut = string.Empty;
+		if (_sArgs.Length == 0) return _sOut;
+		switch (_sArgs[0])
+		{
+			case "tap":
+				_sOut = tap(_sArgs[1], _sArgs.Length > 2 ? _sArgs[2] : null);
+				break;
+			case "swipe":
+				_sOut = swipe(int.Parse(_sArgs[1]), int.Parse(_sArgs[2]), _sArgs[3]);
+				break;
+			case "touch":
+				if (_sArgs.Length > 2) LeanTouch.SimulateTap(cellOnScreen(int.Parse(_sArgs[1]), int.Parse(_sArgs[2])));
+				else LeanTouch.SimulateTap(new Vector2(Screen.width / 2, Screen.height / 2));
+				break;
+			case "back":
+				StandIn.KeyDown(KeyCode.Escape);
+				break;
+			case "pause":
+			case "resume":
+				foreach (GameObject _go in new List<GameObject>(StandIn.AllObjects))
+				{
+					if (_go && _go.activeInHierarchy) invoke(_go, "OnApplicationPause", _sArgs[0] == "pause");
+				}
+				break;
+			case "wait":
+				Frames((int)Math.Round(double.Parse(_sArgs[1], System.Globalization.CultureInfo.InvariantCulture) * 60));
+				return _sOut;
+			case "show":
+				return Show();
+			case "export":
+				GameEditor _editor = new GameObject("GameEditor").AddComponent<GameEditor>();
+				_editor.Init();
+				return _editor.ExportLevelJSON(_sArgs.Length > 1 ? _sArgs[1] : string.Empty) + "\n";
+			default:
+				return "unknown command: " + _sArgs[0] + "\n";
+		}
+		Frames(1);
+		return _sOut;
+	}
+
+	// Calls a method by name on the object's components, as SendMessage does; parameterless
+	// receivers are accepted.
+	private static bool invoke(GameObject _go, string _sMethod, object _oArg)
+	{
+		bool _bFound = false;
+		foreach (MonoBehaviour _mb in _go.GetComponents<MonoBehaviour>())
+		{
+			MethodInfo _mi = _mb.GetType().GetMethod(_sMethod, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (_mi == null) continue;
+			_mi.Invoke(_mb, _mi.GetParameters().Length == 0 ? null : new object[] { _oArg });
+			_bFound = true;
+		}
+		return _bFound;
+	}
+
+	private static GameObject find(string _sName)
+	{
+		GameObject _goFound = null;
+		foreach (GameObject _go in StandIn.AllObjects)
+		{
+			if (_go.name != _sName) continue;
+			if (_go.activeInHierarchy) return _go;
+			if (_goFound == null) _goFound = _go;
+		}
+		return _goFound;
+	}
+
+	// The tk2d UI messages a button sends: press and release from its item, then its click handler
+	// to ButtonsController or, where that has none, to the active scene.
+	private string tap(string _sHandler, string _sObject)
+	{
+		tk2dUIItem _item = null;
+		if (_sObject != null)
+		{
+			GameObject _go = find(_sObject);
+			if (_go == null) return "no object " + _sObject + "\n";
+			_item = _go.GetComponent<tk2dUIItem>();
+			invoke(_goButtons, "ButtonPressed", _item);
+			invoke(_goButtons, "ButtonReleased", _item);
+		}
+		if (invoke(_goButtons, _sHandler, _item)) return string.Empty;
+		foreach (GameObject _goScene in sceneObjects())
+		{
+			if (_goScene.activeSelf && invoke(_goScene, _sHandler, _item)) return string.Empty;
+		}
+		return "no handler " + _sHandler + "\n";
+	}
+
+	private IEnumerable<GameObject> sceneObjects()
+	{
+		ApplicationScenes _s = _scrScenes._scenes;
+		return new GameObject[] { _s._goSceneGamePause, _s._goSceneGame, _s._goSceneMenu, _s._goSceneSelectLevel, _s._goSceneGameOver, _s._goSceneInstruction, _s._goSceneAbout, _s._goSceneLevel, _s._goSceneLuckyWheel };
+	}
+
+	private Game game()
+	{
+		return _scrScenes._scenes._goSceneGame.GetComponent<Game>();
+	}
+
+	private Vector2 cellOnScreen(int _iX, int _iY)
+	{
+		Vector3 _v3 = Camera.main.WorldToScreenPoint(game().GetTargetPosition(_iX, _iY));
+		return new Vector2(_v3.x, _v3.y);
+	}
+
+	// A finger swipe from board cell x,y, 80 pixels in the given direction.
+	private string swipe(int _iX, int _iY, string _sDir)
+	{
+		Vector2 _v2Start = cellOnScreen(_iX, _iY);
+		Vector2 _v2Dir;
+		switch (_sDir)
+		{
+			case "up": _v2Dir = new Vector2(0, 1); break;
+			case "down": _v2Dir = new Vector2(0, -1); break;
+			case "left": _v2Dir = new Vector2(-1, 0); break;
+			case "right": _v2Dir = new Vector2(1, 0); break;
+			default: return "no direction " + _sDir + "\n";
+		}
+		LeanTouch.SimulateSwipe(_v2Start, _v2Start + _v2Dir * 80);
+		return string.Empty;
+	}
+
+	/*************************************************
+	 * SCREEN
+	 */
+	/// <summary>What the screen holds: the active scenes, every visible text and, during a level, the board.</summary>
+	public string Show()
+	{
+		StringBuilder _sb = new StringBuilder();
+		_sb.Append("scene:");
+		foreach (GameObject _goScene in sceneObjects())
+		{
+			if (_goScene.activeSelf) _sb.Append(' ').Append(_goScene.name);
+		}
+		_sb.Append('\n');
+		foreach (GameObject _go in StandIn.AllObjects)
+		{
+			if (!_go.activeInHierarchy) continue;
+			string _sText = null;
+			foreach (Component _c in _go.GetComponents<Component>())
+			{
+				if (_c is TMPro.TextMeshPro) _sText = ((TMPro.TextMeshPro)_c).text;
+				else if (_c is EasyFontTextMesh) _sText = ((EasyFontTextMesh)_c).Text;
+			}
+			if (!string.IsNullOrEmpty(_sText)) _sb.Append("  ").Append(_go.name).Append(": ").Append(_sText.Replace("\n", " / ")).Append('\n');
+		}
+		if (_scrScenes._scenes._goSceneGame.activeSelf) showBoard(_sb);
+		return _sb.ToString();
+	}
+
+	private void showBoard(StringBuilder _sb)
+	{
+		Game _game = game();
+		SceneGame _scene = _scrScenes._scenes._goSceneGame.GetComponent<SceneGame>();
+		Jewel[,] _jewels = _game.getAllJewels();
+		_sb.Append("state ").Append(SceneGame.getGameState()).Append("  moves ").Append(_scene.getRemainingMoves()).Append("  score ").Append(_scene.getScore()).Append('\n');
+		if (_jewels == null) return;
+		for (int y = _jewels.GetLength(1) - 1; y >= 0; y--)
+		{
+			_sb.Append(y).Append(" |");
+			for (int x = 0; x < _jewels.GetLength(0); x++) _sb.Append(' ').Append(cell(_game, _jewels[x, y], x, y));
+			_sb.Append('\n');
+		}
+		_sb.Append("   ");
+		for (int x = 0; x < _jewels.GetLength(0); x++) _sb.Append("  ").Append(x).Append(' ');
+		_sb.Append('\n');
+	}
+
+	// Three letters a cell: colour (0-6, '.' for a hole), piece and rope.
+	// Pieces: h horizontal bomb, v vertical, c classic, s spectrum, d downfall, e escaper, b box.
+	private static string cell(Game _game, Jewel _jewel, int _iX, int _iY)
+	{
+		if (!_game.isPossibleGamePosition(_iX, _iY)) return "   ";
+		if (_jewel == null || !_jewel.isEnable()) return ".  ";
+		string _sPiece;
+		switch (_jewel._iBonus)
+		{
+			case 1: _sPiece = "c"; break;
+			case 2: _sPiece = "h"; break;
+			case 3: _sPiece = "s"; break;
+			case 4: _sPiece = "d"; break;
+			case 5: _sPiece = "e"; break;
+			case 7: _sPiece = "v"; break;
+			case 10: case 11: case 12: _sPiece = "b"; break;
+			default: _sPiece = " "; break;
+		}
+		string _sType = _jewel._iBonus >= 10 || _jewel._iBonus == 4 || _jewel._iBonus == 5 ? "-" : _jewel._iType.ToString();
+		return _sType + _sPiece + (_jewel._iExtra > 0 ? "r" : " ");
+	}
+}

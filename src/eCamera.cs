@@ -1,0 +1,5 @@
+public enum eCamera
+{
+	_eCameraLadscape,
+	_eCameraPortrait
+}

@@ -1,0 +1,9 @@
+public enum eGameMode
+{
+	undef,
+	moves,
+	block,
+	downfall,
+	escape,
+	time
+}
