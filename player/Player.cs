@@ -93,8 +93,17 @@ public class Player
 		return _go;
 	}
 
+	// A window the scene holds hidden, with the objects shown inside it.
+	private static void hidden(GameObject _goWindow, params GameObject[] _goInside)
+	{
+		foreach (GameObject _go in _goInside) _go.transform.parent = _goWindow.transform;
+		_goWindow.SetActive(false);
+	}
+
 	private static void setMenu(SceneMenu _menu)
 	{
+		hidden(_menu._components._goQuitWindow, _menu._components._goQuitLabel);
+		_menu._components._goQuitMask.SetActive(false);
 		_menu._components._goButtonGlints = new GameObject[] { withClip(child(_menu.gameObject, "Glint1")), withClip(child(_menu.gameObject, "Glint2")) };
 		child(_menu.gameObject, "Cloud").AddComponent<Clouds>().speed = 5;
 		child(_menu.gameObject, "SmallWisp").AddComponent<SmallWisp>();
@@ -143,6 +152,12 @@ public class Player
 	private static void setGameOver(SceneGameOver _over)
 	{
 		SceneGameOverComponents _c = _over._components;
+		hidden(_c._goWinWindow, _c._goTopLabel, _c._goCount, _c._goDesc, _c._goBooster);
+		hidden(_c._goStoreWindow, _c._goStoreRateWindow, _c._goStoreThanksWindow);
+		_c._goStoreHeader.transform.parent = _c._goStoreRateWindow.transform;
+		_c._goStoreText.transform.parent = _c._goStoreRateWindow.transform;
+		_c._goStoreThanks.transform.parent = _c._goStoreThanksWindow.transform;
+		_c._goMask.SetActive(false);
 		withClip(_c._goSprStar1);
 		withClip(_c._goSprStar2);
 		withClip(_c._goSprStar3);
@@ -345,7 +360,7 @@ public class Player
 		_sb.Append('\n');
 	}
 
-	// Three letters a cell: colour (0-6, '.' for a hole), piece and rope.
+	// Three letters a cell: colour (0-6, '*' any, '-' none, '.' a hole), piece and rope.
 	// Pieces: h horizontal bomb, v vertical, c classic, s spectrum, d downfall, e escaper, b box.
 	private static string cell(Game _game, Jewel _jewel, int _iX, int _iY)
 	{
@@ -363,7 +378,7 @@ public class Player
 			case 10: case 11: case 12: _sPiece = "b"; break;
 			default: _sPiece = " "; break;
 		}
-		string _sType = _jewel._iBonus >= 10 || _jewel._iBonus == 4 || _jewel._iBonus == 5 ? "-" : _jewel._iType.ToString();
+		string _sType = _jewel._iBonus >= 10 || _jewel._iBonus == 4 || _jewel._iBonus == 5 ? "-" : _jewel._iType > 9 ? "*" : _jewel._iType.ToString();
 		return _sType + _sPiece + (_jewel._iExtra > 0 ? "r" : " ");
 	}
 }

@@ -32,6 +32,7 @@ public class Game : MonoBehaviour
 	const float _fHAPPY_STEP			= 0.2f;		// Seconds between two happy moment fireballs
 	const float _fRANDOM_BOOSTER_TIME	= 1.2f;		// Scarab flight before the jewels turn into bombs
 	const float _fALPHA_SPEED			= 4f;		// Board fade per second
+	const int	_iWRAP_FRAMES			= 6;		// Quiet frames with holes before jewels may slide around obstacles
 	const int	_iSTUCK_FRAMES			= 30;		// Quiet frames before unfillable holes count as blocked
 	const int	_iSCORE_FRAMES			= 3;		// Frames the score must stay unchanged to have landed
 	const int	_iRANDOM_BOOSTER_JEWELS	= 3;		// Jewels the bug invasion turns into bombs
@@ -1313,22 +1314,15 @@ public class Game : MonoBehaviour
 			_iTotalJewelBlocked = 0;
 		}
 
-		if (_iTotalJewelWaitingToRespawn - _iTotalJewelBlocked <= 0)
+		if (_iTotalJewelWaitingToRespawn - _iTotalJewelBlocked <= 0 || _iTotalMovingJewels > 0 || !isExplosionsInProgress())
 		{
 			_bWrap = false;
 			_iQuietFrames = 0;
 			return;
 		}
 
-		if (_iTotalMovingJewels > 0 || !isExplosionsInProgress())
-		{
-			_iQuietFrames = 0;
-			return;
-		}
-
 		_iQuietFrames++;
-		if (_iQuietFrames >= 2)
-			_bWrap = true;
+		_bWrap = _iQuietFrames >= _iWRAP_FRAMES;
 
 		if (_iQuietFrames < _iSTUCK_FRAMES)
 			return;
@@ -1550,7 +1544,7 @@ public class Game : MonoBehaviour
 
 	public void GetBonusMove()
 	{
-		if (_bFreeMove || !spendBooster("bonusMove"))
+		if (_bFreeMove || _scene.IsModeTime() || !spendBooster("bonusMove"))
 			return;
 
 		_bFreeMove = true;

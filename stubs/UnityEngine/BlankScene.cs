@@ -127,7 +127,7 @@ namespace UnityEngine
 
 		static GameObject Copy(GameObject s, Dictionary<object, object> map, List<(Component, Component)> pairs)
 		{
-			var d = new GameObject(s.name) { tag = s.tag, layer = s.layer };
+			var d = new GameObject(s.name) { tag = s.tag };
 			d._bActive = s._bActive;
 			Transform st = s.transform, dt = d.transform;
 			dt._pos = st._pos;

@@ -50,26 +50,18 @@ namespace UnityEngine
 				return null;
 			}
 			var c = new Coroutine(this, routine);
+			_routines.RemoveAll(r => r._bDone);
 			_routines.Add(c);
 			StandIn._routines.Add(c);
 			c.Step();
 			return c;
 		}
-		public Coroutine StartCoroutine(string method, object value = null) =>
-			StartCoroutine(StandIn.Invoke(this, method, value) as IEnumerator);
 		public void StopCoroutine(Coroutine c) { if (c != null) c._bDone = true; }
-		public void StopCoroutine(IEnumerator e) { foreach (Coroutine c in _routines) if (c._root == e) c._bDone = true; }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in _routines) c._bDone = true;
 			_routines.Clear();
 		}
-		public void Invoke(string method, float time) => StandIn._invokes.Add((this, method, Time.time + time, -1f));
-		public void InvokeRepeating(string method, float time, float repeat) => StandIn._invokes.Add((this, method, Time.time + time, repeat));
-		public void CancelInvoke() => StandIn._invokes.RemoveAll(i => i.mb == this);
-		public void CancelInvoke(string method) => StandIn._invokes.RemoveAll(i => i.mb == this && i.method == method);
-		public bool IsInvoking(string method) => StandIn._invokes.Any(i => i.mb == this && i.method == method);
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class YieldInstruction { }
@@ -78,16 +70,9 @@ namespace UnityEngine
 		internal float _fSeconds;
 		public WaitForSeconds(float seconds) { _fSeconds = seconds; }
 	}
-	public class WaitForEndOfFrame : YieldInstruction { }
 	public abstract class CustomYieldInstruction
 	{
 		public abstract bool keepWaiting { get; }
-	}
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float _fEnd;
-		public WaitForSecondsRealtime(float time) { _fEnd = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < _fEnd - 1e-5f;
 	}
 	public sealed class WaitWhile : CustomYieldInstruction
 	{
@@ -105,7 +90,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour _owner;
-		internal readonly IEnumerator _root;
 		readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		object _wait;
 		float _fResumeAt;
@@ -115,7 +99,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			_owner = owner;
-			_root = root;
 			_stack.Push(root);
 		}
 
@@ -167,29 +150,24 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		internal static double _dTime, _dReal;
+		internal static double _dTime;
 		public static float deltaTime { get; internal set; } = 1f / 60f;
-		public static float unscaledDeltaTime => 1f / 60f;
 		public static float time => (float)_dTime;
-		public static float unscaledTime => (float)_dReal;
-		public static float realtimeSinceStartup => (float)_dReal;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount => StandIn._iFrame;
 	}
 
 	// The player's handle on the stand-in engine (not a Unity API).
 	public static class StandIn
 	{
 		public static bool QuitRequested;
-		// Messages of exceptions thrown inside engine-called code and of Debug.LogError, since the last Reset.
-		public static readonly List<string> Errors = new List<string>();
+		// Exceptions thrown inside code the engine called (messages, coroutines), since the last Reset.
+		public static readonly List<string> Exceptions = new List<string>();
 		internal static int _iFrame, _iEnded;
 		internal static bool _bInFrame;
 		static readonly List<GameObject> _objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> _routines = new List<Coroutine>();
 		internal static readonly List<(Object obj, float at)> _destroys = new List<(Object, float)>();
-		internal static readonly List<(MonoBehaviour mb, string method, float at, float repeat)> _invokes = new List<(MonoBehaviour, string, float, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 
 		public static IEnumerable<GameObject> AllObjects => _objects.Where(g => !g._bDead).ToList();
@@ -202,7 +180,6 @@ namespace UnityEngine
 			_bInFrame = true;
 			Time.deltaTime = 1f / 60f * Time.timeScale;
 			Time._dTime += Time.deltaTime;
-			Time._dReal += 1.0 / 60.0;
 			var all = _behaviours.ToArray();
 			foreach (MonoBehaviour mb in all)
 				if (!mb._bStarted && !mb._bDead && mb.isActiveAndEnabled)
@@ -212,21 +189,12 @@ namespace UnityEngine
 				}
 			foreach (MonoBehaviour mb in all)
 				if (mb._bStarted && !mb._bDead && mb.isActiveAndEnabled) Message(mb, "Update");
-			foreach (var inv in _invokes.Where(i => Time.time >= i.at - 1e-5f).ToList())
-			{
-				_invokes.Remove(inv);
-				if (!inv.mb || !inv.mb.isActiveAndEnabled) continue;
-				if (inv.repeat >= 0) _invokes.Add((inv.mb, inv.method, inv.at + Math.Max(inv.repeat, 1e-3f), inv.repeat));
-				Invoke(inv.mb, inv.method, null);
-			}
 			foreach (Coroutine c in _routines.ToArray())
 			{
 				if (c._bDone) continue;
 				if (c._owner._bDead || !c._owner._go.activeInHierarchy) c._bDone = true;
 				else if (c.Ready()) c.Step();
 			}
-			foreach (MonoBehaviour mb in all)
-				if (mb._bStarted && !mb._bDead && mb.isActiveAndEnabled) Message(mb, "LateUpdate");
 			foreach (var d in _destroys.Where(d => d.at <= Time.time + 1e-5f).ToList())
 			{
 				_destroys.Remove(d);
@@ -247,14 +215,13 @@ namespace UnityEngine
 			_behaviours.Clear();
 			_routines.Clear();
 			_destroys.Clear();
-			_invokes.Clear();
 			Input._keys.Clear();
-			Time._dTime = Time._dReal = 0;
+			Time._dTime = 0;
 			Time.timeScale = 1;
 			Time.deltaTime = 1f / 60f;
 			_iFrame = _iEnded = 0;
 			QuitRequested = false;
-			Errors.Clear();
+			Exceptions.Clear();
 			PlayerPrefs.Load();
 		}
 
@@ -363,7 +330,7 @@ namespace UnityEngine
 		}
 		internal static void LogException(Exception e)
 		{
-			Errors.Add(e.ToString());
+			Exceptions.Add(e.ToString());
 			Console.Error.WriteLine(e);
 		}
 	}

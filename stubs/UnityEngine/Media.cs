@@ -3,22 +3,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
 	public class AnimationClip : Object
 	{
 		public float length => 0;
-		public WrapMode wrapMode;
-		public bool legacy = true;
 	}
 
 	public class AnimationState
 	{
 		public AnimationClip clip;
 		public string name;
-		public float speed = 1, time, normalizedTime, weight = 1;
-		public bool enabled;
-		public WrapMode wrapMode;
 		public float length => clip ? clip.length : 0;
 	}
 
@@ -26,8 +19,6 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour
 	{
 		public AnimationClip clip { get; set; } = new AnimationClip { name = "clip" };
-		public bool playAutomatically = true;
-		public WrapMode wrapMode;
 		readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
 		string _sPlaying;
 		int _iUntil;
@@ -42,9 +33,7 @@ namespace UnityEngine
 			_iUntil = StandIn.PlayUntil();
 			return true;
 		}
-		public void CrossFade(string name, float fadeLength = 0.3f) => Play(name);
 		public void Stop() => _sPlaying = null;
-		public void Stop(string name) { if (_sPlaying == name) _sPlaying = null; }
 		public AnimationState this[string name]
 		{
 			get
@@ -55,8 +44,6 @@ namespace UnityEngine
 			}
 		}
 		public AnimationClip GetClip(string name) => this[name].clip;
-		public void AddClip(AnimationClip c, string name) => _states[name] = new AnimationState { name = name, clip = c };
-		public int GetClipCount() => _states.Count;
 	}
 
 	public class AudioClip : Object
@@ -69,11 +56,8 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1;
-		public float pitch { get; set; } = 1;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float time { get; set; }
 		bool _bPlaying;
 		int _iUntil;
 		public bool isPlaying => _bPlaying && (loop || StandIn.Playing(_iUntil));
@@ -82,9 +66,7 @@ namespace UnityEngine
 			_bPlaying = true;
 			_iUntil = StandIn.PlayUntil();
 		}
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => Play();
 		public void Stop() => _bPlaying = false;
-		public void Pause() => _bPlaying = false;
 	}
 
 	public sealed class ParticleSystem : Component
@@ -111,7 +93,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		public Color color { get; set; } = Color.white;
 		public void SetTextureOffset(string name, Vector2 offset) { }
 	}
 
@@ -119,8 +100,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; } = new Material { name = "material" };
-		public Material sharedMaterial { get => material; set => material = value; }
-		public int sortingOrder { get; set; }
 		public bool receiveShadows { get; set; }
 		public bool useLightProbes { get; set; }
 		public Rendering.ShadowCastingMode shadowCastingMode { get; set; }
@@ -136,8 +115,6 @@ namespace UnityEngine
 	}
 	public class TrailRenderer : Renderer
 	{
-		public float time { get; set; } = 5;
-		public void Clear() { }
 	}
 }
 

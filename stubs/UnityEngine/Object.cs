@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): object model (Object, GameObject, Component, Behaviour, Transform). Not Unity's code; written from the game's calls.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -14,7 +13,6 @@ namespace UnityEngine
 		internal bool _bDead;
 		string _sName = "";
 		public virtual string name { get => _sName; set => _sName = value; }
-		public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o._bDead;
 		public static bool operator ==(Object a, Object b)
 		{
@@ -29,14 +27,10 @@ namespace UnityEngine
 
 		public static void Destroy(Object o, float t = 0) => StandIn.DestroyLater(o, t);
 		public static void DestroyImmediate(Object o) => StandIn.DestroyNow(o);
-		public static void DontDestroyOnLoad(Object o) { }
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, true, false, default, default);
 		public static T Instantiate<T>(T original, Transform parent, bool worldSpace = false) where T : Object => (T)Cloner.Clone(original, parent, worldSpace, false, default, default);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, true, true, position, rotation);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, true, position, rotation);
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static Object FindObjectOfType(Type t) =>
-			StandIn.AllObjects.Where(g => g.activeInHierarchy).SelectMany(g => g._comps).FirstOrDefault(c => t.IsInstanceOfType(c));
 	}
 
 	public class Component : Object
@@ -47,15 +41,12 @@ namespace UnityEngine
 		public Transform transform => _go?.transform;
 		public override string name { get => _go?.name; set { if (_go != null) _go.name = value; } }
 		public string tag { get => _go.tag; set => _go.tag = value; }
-		public bool CompareTag(string t) => _go.tag == t;
 		public T GetComponent<T>() => _go.GetComponent<T>();
 		public Component GetComponent(Type t) => _go.GetComponent(t);
-		public bool TryGetComponent<T>(out T c) => _go.TryGetComponent(out c);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
 		public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => _go.SendMessage(method, value, o);
-		public void SendMessage(string method, SendMessageOptions o) => _go.SendMessage(method, null, o);
 	}
 
 	public class Behaviour : Component
@@ -76,7 +67,6 @@ namespace UnityEngine
 		internal readonly List<Component> _comps = new List<Component>();
 		internal bool _bActive = true;
 		public string tag { get; set; } = "Untagged";
-		public int layer { get; set; }
 		public Transform transform { get; }
 		public GameObject gameObject => this;
 
@@ -133,7 +123,6 @@ namespace UnityEngine
 		// The blank scene: an object carries what its scripts ask for.
 		public Component GetComponent(Type t) => Find(t) ?? (CanAdd(t) && !_bDead ? AddComponent(t) : null);
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public bool TryGetComponent<T>(out T c) { c = (T)(object)Find(typeof(T)); return c != null; }
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			var c = Below().Select(g => g.Find(typeof(T))).FirstOrDefault(x => x != null);
@@ -158,11 +147,9 @@ namespace UnityEngine
 			if (!any && o == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver on " + name);
 		}
-		public void SendMessage(string method, SendMessageOptions o) => SendMessage(method, null, o);
-		public bool CompareTag(string t) => tag == t;
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform _parent;
 		internal readonly List<Transform> _children = new List<Transform>();
@@ -170,7 +157,6 @@ namespace UnityEngine
 		internal Quaternion _rot = Quaternion.identity;
 
 		public Transform parent { get => _parent; set => SetParent(value); }
-		public Transform root => _parent == null ? this : _parent.root;
 		public int childCount => _children.Count;
 		public Vector3 localPosition { get => _pos; set => _pos = value; }
 		public Vector3 localScale { get => _scale; set => _scale = value; }
@@ -188,9 +174,6 @@ namespace UnityEngine
 			get => _parent == null ? _pos : _parent.TransformPoint(_pos);
 			set => _pos = _parent == null ? value : _parent.Inv(value, _pos);
 		}
-		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 forward => rotation * Vector3.forward;
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -259,7 +242,5 @@ namespace UnityEngine
 			c.SetParent(p, false);
 			return c;
 		}
-		public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-		public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
 	}
 }
