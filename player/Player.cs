@@ -283,7 +283,7 @@ public class Player
 	private IEnumerable<GameObject> sceneObjects()
 	{
 		ApplicationScenes _s = _scrScenes._scenes;
-		return new GameObject[] { _s._goSceneGamePause, _s._goSceneGame, _s._goSceneMenu, _s._goSceneSelectLevel, _s._goSceneGameOver, _s._goSceneInstruction, _s._goSceneAbout, _s._goSceneLevel, _s._goSceneLuckyWheel };
+		return new GameObject[] { _s._goSceneMenu, _s._goSceneSelectLevel, _s._goSceneGame, _s._goSceneGamePause, _s._goSceneGameOver, _s._goSceneInstruction, _s._goSceneAbout, _s._goSceneLevel, _s._goSceneLuckyWheel };
 	}
 
 	private Game game()
@@ -378,7 +378,7 @@ public class Player
 			case 10: case 11: case 12: _sPiece = "b"; break;
 			default: _sPiece = " "; break;
 		}
-		string _sType = _jewel._iBonus >= 10 || _jewel._iBonus == 4 || _jewel._iBonus == 5 ? "-" : _jewel._iType > 9 ? "*" : _jewel._iType.ToString();
+		string _sType = _jewel._iBonus >= 10 || _jewel._iBonus == 4 || _jewel._iBonus == 5 ? "-" : _jewel._iType > 9 || _jewel._iBonus == 3 ? "*" : _jewel._iType.ToString();
 		return _sType + _sPiece + (_jewel._iExtra > 0 ? "r" : " ");
 	}
 }

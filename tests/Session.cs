@@ -60,8 +60,8 @@ public class Session : IDisposable
 	}
 
 	/// <summary>
-	/// A swap of two plain neighbours that lines up three of a colour, as a player would look for
-	/// it: "x y dir", or null.
+	/// A swap of two neighbours that lines up three of a colour, or sets off a spectrum bomb or a
+	/// pair of bombs, as a player would look for it: "x y dir", or null.
 	/// </summary>
 	public string FindMove()
 	{
@@ -80,7 +80,12 @@ public class Session : IDisposable
 
 	private bool movable(Jewel[,] _jewels, int x, int y)
 	{
-		return Game.isPossibleGamePosition(x, y) && _jewels[x, y] != null && _jewels[x, y].isEnable() && !Game.IsBonusOrExtra(x, y) && _jewels[x, y]._iBonus != 5 && _jewels[x, y]._iType < 10;
+		return Game.isPossibleGamePosition(x, y) && _jewels[x, y] != null && _jewels[x, y].isEnable() && !Game.IsBonusOrExtra(x, y) && _jewels[x, y]._iBonus != 5;
+	}
+
+	private static bool isBomb(int _iBonus)
+	{
+		return _iBonus == 1 || _iBonus == 2 || _iBonus == 3 || _iBonus == 7;
 	}
 
 	private int type(Jewel[,] _jewels, int x, int y)
@@ -95,6 +100,8 @@ public class Session : IDisposable
 	private bool swapMatches(Jewel[,] _jewels, int x1, int y1, int x2, int y2)
 	{
 		if (!movable(_jewels, x1, y1) || !movable(_jewels, x2, y2)) return false;
+		int _iBonus1 = _jewels[x1, y1]._iBonus, _iBonus2 = _jewels[x2, y2]._iBonus;
+		if (_iBonus1 == 3 || _iBonus2 == 3 || (isBomb(_iBonus1) && isBomb(_iBonus2))) return true;
 		int _iType1 = _jewels[x1, y1]._iType, _iType2 = _jewels[x2, y2]._iType;
 		_jewels[x1, y1]._iType = _iType2;
 		_jewels[x2, y2]._iType = _iType1;
