@@ -68,6 +68,21 @@ public class LevelJobsTests
 	}
 
 	[Fact]
+	public void J07_J18_WeakPlayLosesAMovesLevel()
+	{
+		using (Session s = new Session("{}", 7))
+		{
+			s.StartLevel(1);
+			s.PlayMoves(40, true);
+			s.Run("wait 12");
+			Assert.Equal("4.SceneGameOver", s.ActiveScenes());
+			Assert.Contains("_goFntTitle: You lose", s.Show());
+			Assert.Equal(0, s.Pref("levelStars1"));
+			Assert.Equal(0, s.Pref("levelScore2"));
+		}
+	}
+
+	[Fact]
 	public void J21_NextLevelStartsAfterAWin()
 	{
 		using (Session s = new Session("{}", 2))
@@ -119,7 +134,7 @@ public class LevelJobsTests
 	[Fact]
 	public void J10_PiecesBroughtDownAreCountedUntilTheLevelIsWon()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED, 7))
+		using (Session s = new Session(_sALL_UNLOCKED, 3))
 		{
 			s.StartLevel(4);
 			int _iDownfalls = s.SceneGame.getDownfalls();

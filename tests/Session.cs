@@ -63,12 +63,13 @@ public class Session : IDisposable
 	/// A swap of two neighbours that lines up three of a colour, or sets off a spectrum bomb or a
 	/// pair of bombs, as a player would look for it: "x y dir", or null.
 	/// </summary>
-	public string FindMove()
+	public string FindMove(bool _bFromTop = false)
 	{
 		Jewel[,] _jewels = Game.getAllJewels();
 		int _iCols = _jewels.GetLength(0), _iRows = _jewels.GetLength(1);
-		for (int y = 0; y < _iRows; y++)
+		for (int i = 0; i < _iRows; i++)
 		{
+			int y = _bFromTop ? _iRows - 1 - i : i;
 			for (int x = 0; x < _iCols; x++)
 			{
 				if (x + 1 < _iCols && swapMatches(_jewels, x, y, x + 1, y)) return x + " " + y + " right";
@@ -123,14 +124,17 @@ public class Session : IDisposable
 		return _iH >= 3 || _iV >= 3;
 	}
 
-	/// <summary>Plays found moves, each followed by a wait, until the level leaves play or moves run out.</summary>
-	public void PlayMoves(int _iMax, float _fWait = 3f)
+	/// <summary>
+	/// Plays found moves (the lowest first, which makes the most cascades, or the highest first),
+	/// each followed by a wait, until the level leaves play.
+	/// </summary>
+	public void PlayMoves(int _iMax, bool _bFromTop = false)
 	{
 		for (int i = 0; i < _iMax && SceneGame.getGameState() == GameState.play; i++)
 		{
-			string _sMove = FindMove();
+			string _sMove = FindMove(_bFromTop);
 			if (_sMove == null) { Run("wait 2"); continue; }
-			Run("swipe " + _sMove, "wait " + _fWait.ToString(System.Globalization.CultureInfo.InvariantCulture));
+			Run("swipe " + _sMove, "wait 3");
 		}
 	}
 
