@@ -152,6 +152,30 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
+	public void J20_RateWindowSavesTheRatingAndThanksOrOpensTheStore()
+	{
+		using (Session s = new Session())
+		{
+			s.StartLevel(1);
+			s.Scenes.SetSceneGameOver(eGameMode.moves, false, 0, 0, 0, 0);
+			s.Run("wait 2");
+			SceneGameOver _over = s.Scenes.GetGameOverScene();
+			_over.RateShow();
+			s.Run("tap ButtonRate 2.Star", "wait 1");
+			Assert.Equal(2, s.Pref("ratedStars"));
+			Assert.True(_over._components._goStoreThanksWindow.activeSelf);
+			s.Run("wait 3");
+			Assert.False(_over._components._goStoreWindow.activeSelf);
+
+			_over.RateShow();
+			s.Run("tap ButtonRate 5.Star", "wait 2");
+			Assert.Equal(1, s.Pref("rated"));
+			Assert.Equal(5, s.Pref("ratedStars"));
+			Assert.False(_over._components._goStoreWindow.activeSelf);
+		}
+	}
+
+	[Fact]
 	public void J38_LevelPreviewShowsTheLevelAndPlaysIt()
 	{
 		using (Session s = new Session())
