@@ -241,6 +241,30 @@ public class LevelJobsTests
 	}
 
 	[Fact]
+	public void J15_J43_CascadesArePraisedAndAroundBombsShakeTheCamera()
+	{
+		using (Session s = new Session("{}", 7))
+		{
+			s.StartLevel(1);
+			MessageController _messages = s.Game._gameObjects._goMessageContainer.GetComponent<MessageController>();
+			Transform _tCamera = Camera.main.transform;
+			bool _bPraised = false, _bShaken = false;
+			for (int i = 0; i < 20 && SceneGame.getGameState() == GameState.play; i++)
+			{
+				s.Run("swipe " + s.FindMove());
+				for (int f = 0; f < 30; f++)
+				{
+					s.Run("wait 0.1");
+					_bPraised |= _messages._goNicelyDone.activeInHierarchy || _messages._goExcellent.activeInHierarchy || _messages._goPerfect.activeInHierarchy;
+					_bShaken |= _tCamera.position.x != 0 || _tCamera.position.y != 0;
+				}
+			}
+			Assert.True(_bPraised);
+			Assert.True(_bShaken);
+		}
+	}
+
+	[Fact]
 	public void J16_LeftoverBombsPlayTheHappyMomentBeforeTheWin()
 	{
 		using (Session s = new Session(_sALL_UNLOCKED))
