@@ -5,6 +5,12 @@ using Xunit;
 /// <summary>The jobs of the screens around the board, driven as the player drives them.</summary>
 public class ScreenJobsTests
 {
+	// Seconds since 1970 as the game counts them for the wheel's timer (local clock).
+	private static long now()
+	{
+		return (long)(DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+	}
+
 	private static string spriteOf(GameObject _go)
 	{
 		return _go.GetComponent<tk2dSprite>().CurrentSprite;
@@ -119,7 +125,7 @@ public class ScreenJobsTests
 			Assert.Equal(3, s.Pref("bonusMove"));
 			Assert.Equal(2, s.Pref("firstLuckyWheel"));
 			Assert.Equal(0, s.Pref("luckyWheel"));
-			long _lNow = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			long _lNow = now();
 			Assert.InRange(s.Pref("DailyTimer") - _lNow, 21590, 21610);
 			Assert.Contains("_goCount: 3x", s.Show());
 
@@ -132,7 +138,7 @@ public class ScreenJobsTests
 	[Fact]
 	public void J34_DailyTimerCountsDownThenTheMenuButtonOpensTheWheel()
 	{
-		long _lNow = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		long _lNow = now();
 		using (Session s = new Session("{\"firstLuckyWheel\":2,\"luckyWheel\":0,\"DailyTimer\":" + (_lNow + 3600) + "}"))
 		{
 			Assert.Equal("0.SceneMenu", s.ActiveScenes());
