@@ -590,21 +590,28 @@ public class Game : MonoBehaviour
 		}
 	}
 
-	// Matches, escapers and new escapers, one after the other, each on a still board
-	private void updateResolve()
+	// On a still board, destroys the runs it holds; true while the board is busy or runs go
+	private bool resolveRuns()
 	{
 		if (!isBoardStill())
-			return;
+			return true;
 
 		releaseProtection();
 
 		List<int[]> _lRuns = findRuns();
-		if (_lRuns.Count > 0)
-		{
-			_iCascade++;
-			destroyRuns(_lRuns, null, null);
+		if (_lRuns.Count == 0)
+			return false;
+
+		_iCascade++;
+		destroyRuns(_lRuns, null, null);
+		return true;
+	}
+
+	// Matches, escapers and new escapers, one after the other, each on a still board
+	private void updateResolve()
+	{
+		if (resolveRuns())
 			return;
-		}
 
 		if (_bMoveMade && !_bRiseDone)
 		{
@@ -1470,18 +1477,8 @@ public class Game : MonoBehaviour
 			return;
 		}
 
-		if (!isBoardStill())
+		if (resolveRuns())
 			return;
-
-		releaseProtection();
-
-		List<int[]> _lRuns = findRuns();
-		if (_lRuns.Count > 0)
-		{
-			_iCascade++;
-			destroyRuns(_lRuns, null, null);
-			return;
-		}
 
 		if (happyMomentBombExists())
 		{
