@@ -5,22 +5,10 @@ using Xunit;
 /// <summary>The goal counters of each mode: blocks, boxes, escapers and pieces to bring down.</summary>
 public class GoalRulesTests
 {
-	private const string _sALL_UNLOCKED = "{\"levelScore2\":1,\"levelScore3\":1,\"levelScore4\":1,\"levelScore5\":1}";
-
-	private static int count(Game _game, int _iBonus)
-	{
-		int _iCount = 0;
-		foreach (Jewel _j in _game.getAllJewels())
-		{
-			if (_j != null && _j.isEnable() && _j._iBonus == _iBonus) _iCount++;
-		}
-		return _iCount;
-	}
-
 	[Fact]
 	public void ABlockLosesALayerPerHitAndLowersTheBlocksLabelOnlyWithItsLast()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(3);
 			Block _block = s.Game._gameObjects._goTileObjContainer.transform.Find("tile3_2").GetComponent<Block>();
@@ -43,7 +31,7 @@ public class GoalRulesTests
 	[Fact]
 	public void ABoxBesideAMatchLosesALayerAndItsLastLayerFreesTheCell()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(2);
 			Jewel[,] _j = s.Game.getAllJewels();
@@ -69,7 +57,7 @@ public class GoalRulesTests
 	[Fact]
 	public void AnEscaperCaughtByAMatchLowersTheEscaperCountAndTheWhirlpoolSendsTheNext()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(5);
 			Jewel[,] _j = s.Game.getAllJewels();
@@ -85,14 +73,14 @@ public class GoalRulesTests
 			Assert.Equal(1, s.SceneGame.getEscapers());
 			Assert.Equal("1", Board.Text(s.SceneGame._components._goModeLblEscapeEscp));
 			Assert.Equal(GameState.play, SceneGame.getGameState());
-			Assert.Equal(1, count(s.Game, 5));
+			Assert.Equal(1, s.CountOnBoard(5));
 		}
 	}
 
 	[Fact]
 	public void AnEscaperRisingOffTheTopRowLosesTheLevel()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(5);
 			Board.Paint(s, true);
@@ -110,10 +98,10 @@ public class GoalRulesTests
 	[Fact]
 	public void APieceReachingTheBottomRowIsCollected()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(4);
-			Assert.Equal(1, count(s.Game, 4));
+			Assert.Equal(1, s.CountOnBoard(4));
 			Assert.Equal(4, s.Game.getAllJewels()[3, 6]._iBonus);
 
 			Board.Paint(s, true, 2, 2, 0, 3, 2, 0, 4, 3, 0);
@@ -121,7 +109,7 @@ public class GoalRulesTests
 			s.Run("swipe 4 3 down", "wait 4");
 			Assert.Equal(1, s.SceneGame.getDownfalls());
 			Assert.Equal("1", Board.Text(s.SceneGame._components._goModeLblDownfallFalls));
-			Assert.Equal(0, count(s.Game, 4));
+			Assert.Equal(0, s.CountOnBoard(4));
 			Assert.True(s.SceneGame.getScore() >= 200);
 			Assert.Equal(GameState.play, SceneGame.getGameState());
 		}

@@ -4,18 +4,6 @@ using Xunit;
 /// <summary>The jobs of a level, from its start to the game-over screen, driven as the player drives them.</summary>
 public class LevelJobsTests
 {
-	private const string _sALL_UNLOCKED = "{\"levelScore2\":1,\"levelScore3\":1,\"levelScore4\":1,\"levelScore5\":1}";
-
-	private static int countOnBoard(Game _game, int _iBonus)
-	{
-		int _iCount = 0;
-		foreach (Jewel _j in _game.getAllJewels())
-		{
-			if (_j != null && _j.isEnable() && _j._iBonus == _iBonus) _iCount++;
-		}
-		return _iCount;
-	}
-
 	private static string text(GameObject _go)
 	{
 		return _go.GetComponent<TMPro.TextMeshPro>().text;
@@ -99,7 +87,7 @@ public class LevelJobsTests
 	[Fact]
 	public void J08_J18_J22_TimeRunsOutToALossThenRestartPlaysTheLevelAgain()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(2);
 			Assert.Contains("_goModeLblTime: 74", s.Show());
@@ -119,7 +107,7 @@ public class LevelJobsTests
 	[Fact]
 	public void J09_BlocksBreakUnderMatchesUntilTheLevelIsWon()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(3);
 			Assert.Equal("6", text(s.SceneGame._components._goModeLblBlocksBlocks));
@@ -134,7 +122,7 @@ public class LevelJobsTests
 	[Fact]
 	public void J10_PiecesBroughtDownAreCountedUntilTheLevelIsWon()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED, 3))
+		using (Session s = new Session(Session._sALL_UNLOCKED, 3))
 		{
 			s.StartLevel(4);
 			int _iDownfalls = s.SceneGame.getDownfalls();
@@ -149,10 +137,10 @@ public class LevelJobsTests
 	[Fact]
 	public void J11_EscapersRiseEachMoveAndAreCaughtUntilTheLevelIsWon()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(5);
-			Assert.Equal(1, countOnBoard(s.Game, 5));
+			Assert.Equal(1, s.CountOnBoard(5));
 			int _iRow = escaperRow(s.Game), _iHighest = _iRow;
 			for (int i = 0; i < 40 && SceneGame.getGameState() == GameState.play; i++)
 			{
@@ -217,10 +205,10 @@ public class LevelJobsTests
 		using (Session s = new Session("{\"bonusRandom\":1}"))
 		{
 			s.StartLevel(1);
-			int _iBombs = countOnBoard(s.Game, 1) + countOnBoard(s.Game, 2) + countOnBoard(s.Game, 3) + countOnBoard(s.Game, 7);
+			int _iBombs = s.CountOnBoard(1) + s.CountOnBoard(2) + s.CountOnBoard(3) + s.CountOnBoard(7);
 			s.Run("tap BtnBonusRandom", "wait 1.5");
 			Assert.Equal(0, s.Pref("bonusRandom"));
-			Assert.True(countOnBoard(s.Game, 1) + countOnBoard(s.Game, 2) + countOnBoard(s.Game, 3) + countOnBoard(s.Game, 7) > _iBombs);
+			Assert.True(s.CountOnBoard(1) + s.CountOnBoard(2) + s.CountOnBoard(3) + s.CountOnBoard(7) > _iBombs);
 		}
 	}
 
@@ -267,7 +255,7 @@ public class LevelJobsTests
 	[Fact]
 	public void J16_LeftoverBombsPlayTheHappyMomentBeforeTheWin()
 	{
-		using (Session s = new Session(_sALL_UNLOCKED))
+		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
 			s.StartLevel(3);
 			s.PlayMoves(40);

@@ -11,6 +11,8 @@ using Xunit;
 /// </summary>
 public class Session : IDisposable
 {
+	public const string _sALL_UNLOCKED = "{\"levelScore2\":1,\"levelScore3\":1,\"levelScore4\":1,\"levelScore5\":1}";
+
 	public Player _player;
 	public string _sPrefsFile;
 
@@ -44,6 +46,17 @@ public class Session : IDisposable
 	public ScenesController Scenes { get { return _player._scrScenes; } }
 	public SceneGame SceneGame { get { return Scenes._scenes._goSceneGame.GetComponent<SceneGame>(); } }
 	public Game Game { get { return Scenes._scenes._goSceneGame.GetComponent<Game>(); } }
+
+	/// <summary>The enabled jewels on the board that carry the bonus.</summary>
+	public int CountOnBoard(int _iBonus)
+	{
+		int _iCount = 0;
+		foreach (Jewel _j in Game.getAllJewels())
+		{
+			if (_j != null && _j.isEnable() && _j._iBonus == _iBonus) _iCount++;
+		}
+		return _iCount;
+	}
 
 	/// <summary>The names of the active scene objects.</summary>
 	public string ActiveScenes()
