@@ -347,7 +347,9 @@ public class Player
 		Game _game = game();
 		SceneGame _scene = _scrScenes._scenes._goSceneGame.GetComponent<SceneGame>();
 		Jewel[,] _jewels = _game.getAllJewels();
-		_sb.Append("state ").Append(SceneGame.getGameState()).Append("  moves ").Append(_scene.getRemainingMoves()).Append("  score ").Append(_scene.getScore()).Append('\n');
+		_sb.Append("state ").Append(SceneGame.getGameState()).Append("  moves ").Append(_scene.getRemainingMoves());
+		if (_scene.IsModeTime()) _sb.Append("  time ").Append(_scene._components._goModeLblTime.GetComponent<TMPro.TextMeshPro>().text);
+		_sb.Append("  score ").Append(_scene.getScore()).Append('\n');
 		if (_jewels == null) return;
 		for (int y = _jewels.GetLength(1) - 1; y >= 0; y--)
 		{

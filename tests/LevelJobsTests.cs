@@ -105,6 +105,36 @@ public class LevelJobsTests
 	}
 
 	[Fact]
+	public void J08_PlayingUntilTheTimeRunsOutWinsATimeLevel()
+	{
+		using (Session s = new Session(Session._sALL_UNLOCKED))
+		{
+			s.StartLevel(2);
+			s.PlayMoves(40);
+			s.Run("wait 12");
+			Assert.Contains("_goFntTitle: You win", s.Show());
+			Assert.True(s.Pref("levelStars2") > 0);
+		}
+	}
+
+	[Fact]
+	public void J09_J10_RunningOutOfMovesWithGoalsLeftLosesBlocksAndDownfallLevels()
+	{
+		foreach (int _iLevel in new int[] { 3, 4 })
+		{
+			using (Session s = new Session(Session._sALL_UNLOCKED))
+			{
+				s.StartLevel(_iLevel);
+				s.PlayMoves(40, true);
+				s.Run("wait 12");
+				Assert.Contains("_goFntTitle: You lose", s.Show());
+				Assert.Equal(0, s.SceneGame.getRemainingMoves());
+				Assert.True(_iLevel == 3 ? s.SceneGame.getBlocks() < 6 : s.SceneGame.getDownfalls() > 0);
+			}
+		}
+	}
+
+	[Fact]
 	public void J09_BlocksBreakUnderMatchesUntilTheLevelIsWon()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
