@@ -4,7 +4,7 @@
 /// </summary>
 public class AppConfig
 {
-	public string	_sSecurity			= "Jw3l-Bubbl3s-L3v3l-K3y";
+	public string	_sSecurity			= "level-export-passphrase";
 	public string	_sSecurityVector	= "b7Qe2Lm9Xc4Rt1Vz";
 	public int		_iSecurity			= 1000;
 }
