@@ -151,9 +151,12 @@ public class Session : IDisposable
 		}
 	}
 
+	/// <summary>Ends the run; what the game threw inside engine messages or coroutines fails the test.</summary>
 	public void Dispose()
 	{
+		string _sThrown = string.Join("\n", StandIn.Exceptions);
 		StandIn.Reset();
 		File.Delete(_sPrefsFile);
+		Assert.Equal(string.Empty, _sThrown);
 	}
 }
