@@ -130,8 +130,23 @@ public class Player
 		child(_select.gameObject, "PackLine").AddComponent<SceneLevelsPackLineEff>();
 	}
 
+	private static AudioClip[] clips(string _sName, int _iCount)
+	{
+		AudioClip[] _acClips = new AudioClip[_iCount];
+		for (int i = 0; i < _iCount; i++) _acClips[i] = new AudioClip { name = _sName + i };
+		return _acClips;
+	}
+
 	private static void setGame(Game _game)
 	{
+		GameObjects _objects = _game._gameObjects;
+		JewelSounds _sounds = _objects._goPrefGameObj.GetComponent<Jewel>()._sounds;
+		_sounds._destroyJewel = clips("destroyJewel", 1);
+		_sounds._createBomb = clips("createBomb", 1);
+		_sounds._bombExplosion = clips("bombExplosion", 1);
+		_sounds._boxAudio = clips("boxAudio", 2);
+		_objects._goPrefTileObj.GetComponent<Block>()._acBlockBreak = clips("blockBreak", 3);
+
 		ScoreSystem _score = _game._scoreSystem;
 		_score._iScoreJewel = 20;
 		_score._iScoreVertical = 60;

@@ -293,21 +293,8 @@ public class Game : MonoBehaviour
 		_gameObjects._goPrefSwapEffect.SetActive(false);
 		_goPrefRandomScarab.SetActive(false);
 
-		Jewel _jewel = _gameObjects._goPrefGameObj.GetComponent<Jewel>();
-		AudioClip[] _acClip = { _jewel._sounds._cageAudio };
-		if (_jewel._sounds._destroyJewel.Length == 0)
-			_jewel._sounds._destroyJewel = _acClip;
-		if (_jewel._sounds._createBomb.Length == 0)
-			_jewel._sounds._createBomb = _acClip;
-		if (_jewel._sounds._bombExplosion.Length == 0)
-			_jewel._sounds._bombExplosion = _acClip;
-		if (_jewel._sounds._boxAudio.Length < 2)
-			_jewel._sounds._boxAudio = new AudioClip[] { _jewel._sounds._cageAudio, _jewel._sounds._cageAudio };
-
-		Block _block = _gameObjects._goPrefTileObj.GetComponent<Block>();
-		if (_block._acBlockBreak.Length < 3)
-			_block._acBlockBreak = new AudioClip[] { _jewel._sounds._cageAudio, _jewel._sounds._cageAudio, _jewel._sounds._cageAudio };
-
+		_gameObjects._goPrefGameObj.GetComponent<Jewel>();
+		_gameObjects._goPrefTileObj.GetComponent<Block>();
 		_gameObjects._goPrefGameExplosion.GetComponent<JewelExplosion>();
 		_gameObjects._goPrefEscapeGenerator.GetComponent<EscapeGenerator>();
 		_goPrefRandomScarab.GetComponent<RandomScarab>();
