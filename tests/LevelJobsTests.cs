@@ -71,6 +71,25 @@ public class LevelJobsTests
 	}
 
 	[Fact]
+	public void J33_J35_WinningLevelThreeOpensTheWheelForItsFirstSpinThenLevelSelect()
+	{
+		using (Session s = new Session("{\"levelScore3\":1}"))
+		{
+			s.StartLevel(3);
+			s.PlayMoves(40);
+			s.Run("wait 12");
+			Assert.Contains("_goFntTitle: You win", s.Show());
+			Assert.Equal(1, s.Pref("firstLuckyWheel"));
+			s.Run("tap ButtonHideReward", "wait 4");
+			Assert.Equal("9.SceneLuckyWheel", s.ActiveScenes());
+			s.Run("tap ButtonSpinWheel 2.BtnSpin", "wait 12");
+			Assert.Equal(2, s.Pref("firstLuckyWheel"));
+			s.Run("touch", "wait 3");
+			Assert.Equal("1.SceneSelectLevel", s.ActiveScenes());
+		}
+	}
+
+	[Fact]
 	public void J21_NextLevelStartsAfterAWin()
 	{
 		using (Session s = new Session("{}", 2))
