@@ -10,7 +10,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J06_J07_J45_LevelStartsWithGoalsThenASwipeSpendsAMoveAndScores()
+	public void J06_J07_J45_LevelStartsWithGoalsThenASwipeOrTwoTapsSpendAMoveAndScore()
 	{
 		using (Session s = new Session())
 		{
@@ -27,6 +27,11 @@ public class LevelJobsTests
 			Assert.Equal(19, s.SceneGame.getRemainingMoves());
 			Assert.True(s.SceneGame.getScore() > 0);
 			Assert.Equal("19", text(s.SceneGame._components._goModeLblMoves));
+
+			string[] _sMove = s.FindMove().Split(' ');
+			int x = int.Parse(_sMove[0]), y = int.Parse(_sMove[1]);
+			s.Run("touch " + x + " " + y, "touch " + (_sMove[2] == "right" ? x + 1 : x) + " " + (_sMove[2] == "up" ? y + 1 : y), "wait 3");
+			Assert.Equal(18, s.SceneGame.getRemainingMoves());
 		}
 	}
 
