@@ -288,6 +288,7 @@ public class ScenesController : MonoBehaviour
 	public void SetSceneGameOver( eGameMode _eMode, bool _bWin, int _iEarnedScore, int _iEarnedStars, int movesCounter, int scoreBeforeHappy )
 	{
 		_appController.GetMusicController().PlayResult();
+		SetSceneGame(false);
 
 		_scrSceneGameOver.SetGameOverProperties( _eMode, _bWin, _iEarnedScore, _iEarnedStars, movesCounter, scoreBeforeHappy );
 
@@ -578,7 +579,8 @@ public class ScenesController : MonoBehaviour
 
 		if( _bSceneGame )
 		{
-			SetActualScene( _scrSceneActual.GetParentScene(), getScene( _scrSceneActual.GetScene()  ), _scrSceneActual );
+			Scene _scrPrewious = getScene( _scrSceneActual.GetScene()  );
+			SetActualScene( _scrPrewious == _scrSceneGamePause ? eScenes._eSceneGamePause : _scrSceneActual.GetParentScene(), _scrPrewious, _scrSceneActual );
 		}
 		else
 		{

@@ -386,6 +386,27 @@ public class LevelJobsTests
 			s.Run("tap BackButton _goBtnBack", "wait 2");
 			Assert.Equal("2.SceneGame 3.SceneGamePause", s.ActiveScenes());
 			Assert.Equal(GameState.pause, SceneGame.getGameState());
+
+			s.Run("back", "wait 2");
+			Assert.Equal("2.SceneGame", s.ActiveScenes());
+			s.Run("swipe " + s.FindMove(), "wait 3");
+			Assert.Equal(19, s.SceneGame.getRemainingMoves());
+		}
+	}
+
+	[Fact]
+	public void J23_J29_AfterAPausedLevelEndsBackLeavesTheGameForTheMenu()
+	{
+		using (Session s = new Session(Session._sALL_UNLOCKED))
+		{
+			s.StartLevel(2);
+			s.Run("back", "wait 2", "back", "wait 2", "wait 80");
+			Assert.Equal("4.SceneGameOver", s.ActiveScenes());
+			s.Run("back", "wait 3");
+			Assert.Equal("1.SceneSelectLevel", s.ActiveScenes());
+			Assert.Equal("_clipMenu", s._player._appController.GetMusicController().GetComponent<AudioSource>().clip.name);
+			s.Run("back", "wait 3", "tap ButtonInstMenu _goBtnInstructions", "wait 2", "back", "wait 3");
+			Assert.Equal("0.SceneMenu", s.ActiveScenes());
 		}
 	}
 
