@@ -140,12 +140,15 @@ public class Player
 	private static void setGame(Game _game)
 	{
 		GameObjects _objects = _game._gameObjects;
-		JewelSounds _sounds = _objects._goPrefGameObj.GetComponent<Jewel>()._sounds;
+		JewelSounds _sounds = _objects._goPrefGameObj.AddComponent<Jewel>()._sounds;
 		_sounds._destroyJewel = clips("destroyJewel", 1);
 		_sounds._createBomb = clips("createBomb", 1);
 		_sounds._bombExplosion = clips("bombExplosion", 1);
 		_sounds._boxAudio = clips("boxAudio", 2);
-		_objects._goPrefTileObj.GetComponent<Block>()._acBlockBreak = clips("blockBreak", 3);
+		_objects._goPrefTileObj.AddComponent<Block>()._acBlockBreak = clips("blockBreak", 3);
+		_objects._goPrefGameExplosion.AddComponent<JewelExplosion>();
+		_objects._goPrefEscapeGenerator.AddComponent<EscapeGenerator>();
+		_game._goPrefRandomScarab.AddComponent<RandomScarab>();
 
 		ScoreSystem _score = _game._scoreSystem;
 		_score._iScoreJewel = 20;

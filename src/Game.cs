@@ -274,7 +274,7 @@ public class Game : MonoBehaviour
 		_fAlpha = _fAlphaTarget = 1f;
 	}
 
-	// The blank prefabs get the components the board code asks for
+	// The containers go under the board and the prefabs stay hidden
 	private void preparePrefabs()
 	{
 		if (_bPrefabsReady)
@@ -292,12 +292,6 @@ public class Game : MonoBehaviour
 		_gameObjects._goPrefDownfallArrow.SetActive(false);
 		_gameObjects._goPrefSwapEffect.SetActive(false);
 		_goPrefRandomScarab.SetActive(false);
-
-		_gameObjects._goPrefGameObj.GetComponent<Jewel>();
-		_gameObjects._goPrefTileObj.GetComponent<Block>();
-		_gameObjects._goPrefGameExplosion.GetComponent<JewelExplosion>();
-		_gameObjects._goPrefEscapeGenerator.GetComponent<EscapeGenerator>();
-		_goPrefRandomScarab.GetComponent<RandomScarab>();
 
 		_audio = GetComponent<AudioSource>();
 		_audio.playOnAwake = false;
@@ -957,6 +951,7 @@ public class Game : MonoBehaviour
 
 			_message.updateCounter();
 		}
+		bool[,] _bInRun = (bool[,])_bKill.Clone();
 
 		for (int k = 0; k < _lRuns.Count; k++)
 		{
@@ -991,10 +986,11 @@ public class Game : MonoBehaviour
 		{
 			for (int y = 0; y < _iRows; y++)
 			{
-				if (!_bKill[x, y])
+				if (!_bInRun[x, y])
 					continue;
 
-				hitCell(x, y, JewelExplosion.ExplosionType.classic, _scoreSystem._iScoreJewel * _iCascade);
+				if (_bKill[x, y])
+					hitCell(x, y, JewelExplosion.ExplosionType.classic, _scoreSystem._iScoreJewel * _iCascade);
 				hitNeighbourBox(x - 1, y, _bBoxHit);
 				hitNeighbourBox(x + 1, y, _bBoxHit);
 				hitNeighbourBox(x, y - 1, _bBoxHit);
@@ -1003,7 +999,7 @@ public class Game : MonoBehaviour
 		}
 	}
 
-	// The bomb goes on the given cell, the swapped jewel or the first plain jewel of the run
+	// The bomb goes on the given cell, the swapped jewel or a plain jewel of the run, tried from its second cell on and its first last
 	private void placeBomb(int[] _iRun, int _iPrefX, int _iPrefY, int _iBonus, Jewel _jA, Jewel _jB, bool[,] _bKill)
 	{
 		List<int> _lCandidates = new List<int>();
@@ -1442,7 +1438,7 @@ public class Game : MonoBehaviour
 		_iHappyMoves = _iRemainingMoves;
 		_fHappyNext = Time.time;
 		_iCascade = 1;
-		_bDestroyArmed = false;
+		SetBonusActive(false);
 		deselect();
 		stopHints();
 		_message.PlayMessage(MessageController.M_HAPPY_MOMENT);

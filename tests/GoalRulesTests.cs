@@ -29,7 +29,7 @@ public class GoalRulesTests
 	}
 
 	[Fact]
-	public void ABoxBesideAMatchLosesALayerAndItsLastLayerFreesTheCell()
+	public void ABoxBesideAMatchOrItsNewBombLosesALayerAndItsLastLayerFreesTheCell()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
@@ -51,6 +51,11 @@ public class GoalRulesTests
 			Assert.True(_j[0, 0].isEnable());
 			Assert.True(_j[0, 0]._iBonus < 10);
 			Assert.Equal(11, _j[3, 0]._iBonus);
+
+			Board.Paint(s, false, 4, 1, 0, 5, 1, 0, 6, 1, 0, 3, 2, 0);
+			s.Run("swipe 3 2 down", "wait 3");
+			Assert.Equal(2, _j[3, 1]._iBonus);
+			Assert.Equal(10, _j[3, 0]._iBonus);
 		}
 	}
 

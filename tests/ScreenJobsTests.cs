@@ -206,6 +206,8 @@ public class ScreenJobsTests
 			byte[] _bData = Convert.FromBase64String(_sOut);
 			Assert.Equal(0, _bData.Length % 16);
 			Assert.DoesNotContain("demo", System.Text.Encoding.UTF8.GetString(_bData));
+			Assert.Equal(_sOut, s.Run("export demo").Trim());
+			Assert.NotEqual(_sOut, s.Run("export demo2").Trim());
 		}
 	}
 

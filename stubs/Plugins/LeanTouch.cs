@@ -18,13 +18,13 @@ namespace Lean.Touch
 
 		public static void SimulateTap(Vector2 _v2ScreenPosition)
 		{
-			LeanFinger _finger = new LeanFinger { StartScreenPosition = _v2ScreenPosition, ScreenPosition = _v2ScreenPosition, LastScreenPosition = _v2ScreenPosition, Tap = true };
+			LeanFinger _finger = new LeanFinger { StartScreenPosition = _v2ScreenPosition, ScreenPosition = _v2ScreenPosition };
 			Raise(_finger, OnFingerTap);
 		}
 
 		public static void SimulateSwipe(Vector2 _v2StartScreenPosition, Vector2 _v2EndScreenPosition)
 		{
-			LeanFinger _finger = new LeanFinger { StartScreenPosition = _v2StartScreenPosition, ScreenPosition = _v2EndScreenPosition, LastScreenPosition = _v2EndScreenPosition };
+			LeanFinger _finger = new LeanFinger { StartScreenPosition = _v2StartScreenPosition, ScreenPosition = _v2EndScreenPosition };
 			Raise(_finger, OnFingerSwipe);
 		}
 
@@ -44,27 +44,11 @@ namespace Lean.Touch
 
 	public class LeanFinger
 	{
-		public Vector2 ScreenPosition, StartScreenPosition, LastScreenPosition;
-		public bool Tap;
+		public Vector2 ScreenPosition, StartScreenPosition;
 
 		public Vector2 SwipeScreenDelta
 		{
 			get { return ScreenPosition - StartScreenPosition; }
-		}
-
-		public Vector3 GetWorldPosition(float _fDistance, Camera _camera = null)
-		{
-			return ToWorld(ScreenPosition, _fDistance, _camera);
-		}
-
-		public Vector3 GetStartWorldPosition(float _fDistance, Camera _camera = null)
-		{
-			return ToWorld(StartScreenPosition, _fDistance, _camera);
-		}
-
-		private static Vector3 ToWorld(Vector2 _v2Screen, float _fDistance, Camera _camera)
-		{
-			return (_camera ?? Camera.main).ScreenToWorldPoint(new Vector3(_v2Screen.x, _v2Screen.y, _fDistance));
 		}
 	}
 }

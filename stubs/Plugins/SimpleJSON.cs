@@ -14,10 +14,6 @@ namespace SimpleJSON
 
 		public JSONNode this[string _sKey]
 		{
-			get
-			{
-				return new JSONNode(_node[_sKey]);
-			}
 			set
 			{
 				_node[_sKey] = value == null || value._node == null ? null : value._node.DeepClone();

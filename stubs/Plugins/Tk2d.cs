@@ -5,7 +5,6 @@ public class tk2dBaseSprite : MonoBehaviour
 {
 	public Color color = new Color(1f, 1f, 1f, 1f);
 	public Vector3 scale = new Vector3(1f, 1f, 1f);
-	public int spriteId;
 	public string CurrentSprite = "";	// the sprite's name (no sprite collection here)
 
 	public void SetSprite(string _sName)
@@ -15,7 +14,6 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	public void SetSprite(int _iID)
 	{
-		spriteId = _iID;
 		CurrentSprite = _iID.ToString();
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 	public class TextAreaAttribute : Attribute
 	{
 		public TextAreaAttribute() { }
-		public TextAreaAttribute(int minLines, int maxLines) { }
 	}
 	// AddComponent adds the required components first.
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -146,7 +146,7 @@ namespace UnityEngine
 				n._go = d;
 				d._comps.Add(n);
 				if (c is Behaviour b) ((Behaviour)n)._bEnabled = b._bEnabled;
-				if (n is MonoBehaviour mb) StandIn._behaviours.Add(mb);
+				if (n is MonoBehaviour mb) StandIn.Register(mb);
 				map[c] = n;
 				pairs.Add((c, n));
 			}

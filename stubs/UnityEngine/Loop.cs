@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool _bAwake, _bOnEnabled, _bStarted;
+		internal bool _bAwake, _bOnEnabled, _bStarted, _bVisible;
 		internal readonly List<Coroutine> _routines = new List<Coroutine>();
 
 		internal void Wake()
@@ -56,7 +56,6 @@ namespace UnityEngine
 			c.Step();
 			return c;
 		}
-		public void StopCoroutine(Coroutine c) { if (c != null) c._bDone = true; }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in _routines) c._bDone = true;
@@ -79,12 +78,6 @@ namespace UnityEngine
 		readonly Func<bool> _f;
 		public WaitWhile(Func<bool> predicate) { _f = predicate; }
 		public override bool keepWaiting => _f();
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> _f;
-		public WaitUntil(Func<bool> predicate) { _f = predicate; }
-		public override bool keepWaiting => !_f();
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -166,6 +159,9 @@ namespace UnityEngine
 		internal static bool _bInFrame;
 		static readonly List<GameObject> _objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
+		// The scripts that have OnBecameVisible or OnBecameInvisible, and the camera that sees them.
+		internal static readonly List<MonoBehaviour> _watched = new List<MonoBehaviour>();
+		static Camera _camera;
 		internal static readonly List<Coroutine> _routines = new List<Coroutine>();
 		internal static readonly List<(Object obj, float at)> _destroys = new List<(Object, float)>();
 		static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
@@ -195,6 +191,7 @@ namespace UnityEngine
 				if (c._owner._bDead || !c._owner._go.activeInHierarchy) c._bDone = true;
 				else if (c.Ready()) c.Step();
 			}
+			Visibility();
 			foreach (var d in _destroys.Where(d => d.at <= Time.time + 1e-5f).ToList())
 			{
 				_destroys.Remove(d);
@@ -203,9 +200,26 @@ namespace UnityEngine
 			Input._keys.Clear();
 			_routines.RemoveAll(c => c._bDone);
 			_behaviours.RemoveAll(m => m._bDead);
+			_watched.RemoveAll(m => m._bDead);
 			_objects.RemoveAll(g => g._bDead);
 			_bInFrame = false;
 			_iEnded++;
+		}
+
+		// OnBecameVisible/OnBecameInvisible, to the scripts that have them, as the object's position
+		// enters or leaves the main camera's view (or the object is deactivated).
+		static void Visibility()
+		{
+			if (!_camera || !_camera.gameObject.activeInHierarchy) _camera = Camera.main;
+			Camera cam = _camera;
+			foreach (MonoBehaviour mb in _watched.ToArray())
+			{
+				if (mb._bDead) continue;
+				bool seen = cam != null && mb._go.activeInHierarchy && cam.Sees(mb.transform.position);
+				if (seen == mb._bVisible) continue;
+				mb._bVisible = seen;
+				Message(mb, seen ? "OnBecameVisible" : "OnBecameInvisible");
+			}
 		}
 
 		public static void Reset()
@@ -213,6 +227,8 @@ namespace UnityEngine
 			foreach (GameObject g in _objects.Where(g => !g._bDead && g.transform._parent == null).ToList()) DestroyNow(g);
 			_objects.Clear();
 			_behaviours.Clear();
+			_watched.Clear();
+			_camera = null;
 			_routines.Clear();
 			_destroys.Clear();
 			Input._keys.Clear();
@@ -322,6 +338,11 @@ namespace UnityEngine
 			}
 		}
 		internal static object Message(MonoBehaviour mb, string name) => Invoke(mb, name, null);
+		internal static void Register(MonoBehaviour mb)
+		{
+			_behaviours.Add(mb);
+			if (Method(mb.GetType(), "OnBecameVisible") != null || Method(mb.GetType(), "OnBecameInvisible") != null) _watched.Add(mb);
+		}
 		internal static bool Send(MonoBehaviour mb, string name, object value)
 		{
 			if (Method(mb.GetType(), name) == null) return false;

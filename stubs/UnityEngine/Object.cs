@@ -26,11 +26,9 @@ namespace UnityEngine
 		internal Object CloneAsset() { var o = (Object)MemberwiseClone(); o.name = name + "(Clone)"; return o; }
 
 		public static void Destroy(Object o, float t = 0) => StandIn.DestroyLater(o, t);
-		public static void DestroyImmediate(Object o) => StandIn.DestroyNow(o);
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, true, false, default, default);
 		public static T Instantiate<T>(T original, Transform parent, bool worldSpace = false) where T : Object => (T)Cloner.Clone(original, parent, worldSpace, false, default, default);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, true, true, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, true, true, position, rotation);
 	}
 
 	public class Component : Object
@@ -45,8 +43,6 @@ namespace UnityEngine
 		public Component GetComponent(Type t) => _go.GetComponent(t);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => _go.SendMessage(method, value, o);
 	}
 
 	public class Behaviour : Component
@@ -110,7 +106,7 @@ namespace UnityEngine
 			Blank.Fill(c);
 			if (c is MonoBehaviour mb)
 			{
-				StandIn._behaviours.Add(mb);
+				StandIn.Register(mb);
 				if (activeInHierarchy) mb.Wake();
 			}
 			return c;
@@ -129,8 +125,6 @@ namespace UnityEngine
 			return (T)(object)(c ?? GetComponent(typeof(T)));
 		}
 		public T[] GetComponents<T>() => _comps.Where(c => !c._bDead && c is T).Cast<T>().ToArray();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-			Below().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
 		internal IEnumerable<GameObject> Below()
 		{
 			yield return this;
@@ -157,11 +151,9 @@ namespace UnityEngine
 		internal Quaternion _rot = Quaternion.identity;
 
 		public Transform parent { get => _parent; set => SetParent(value); }
-		public int childCount => _children.Count;
 		public Vector3 localPosition { get => _pos; set => _pos = value; }
 		public Vector3 localScale { get => _scale; set => _scale = value; }
 		public Quaternion localRotation { get => _rot; set => _rot = value; }
-		public Vector3 localEulerAngles { get => _rot.eulerAngles; set => _rot = Quaternion.Euler(value); }
 		public Quaternion rotation
 		{
 			get => _parent == null ? _rot : _parent.rotation * _rot;
@@ -191,13 +183,6 @@ namespace UnityEngine
 
 		public void Translate(Vector3 t, Space space = Space.Self) => position += space == Space.Self ? rotation * t : t;
 		public void Translate(float x, float y, float z, Space space = Space.Self) => Translate(new Vector3(x, y, z), space);
-		public void Rotate(Vector3 euler, Space space = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(euler);
-			if (space == Space.Self) _rot = _rot * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space space = Space.Self) => Rotate(new Vector3(x, y, z), space);
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
