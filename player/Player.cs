@@ -16,6 +16,7 @@ public class Player
 	public GameObject			_goButtons;
 
 	private static readonly string[] _sSceneNames = { "0.SceneMenu", "1.SceneSelectLevel", "2.SceneGame", "3.SceneGamePause", "4.SceneGameOver", "5.SceneInstruction", "6.SceneAbout", "7.SceneLevel", "9.SceneLuckyWheel" };
+	private const float _fSHOW_TIME = 0.5f;
 	private static readonly eScenes[] _eParents = { eScenes._eSceneMenu, eScenes._eSceneMenu, eScenes._eSceneGamePause, eScenes._eSceneGame, eScenes._eSceneSelectLevel, eScenes._eSceneMenu, eScenes._eSceneMenu, eScenes._eSceneSelectLevel, eScenes._eSceneMenu };
 
 	public static void Main(string[] args)
@@ -71,10 +72,17 @@ public class Player
 		setMenu(_goScenes[0].GetComponent<SceneMenu>());
 		setSelectLevel(_goScenes[1].GetComponent<SceneSelectLevel>());
 		setGame(_goScenes[2].GetComponent<Game>());
+		setPause(_goScenes[3].GetComponent<SceneGamePause>());
 		setGameOver(_goScenes[4].GetComponent<SceneGameOver>());
 		setLuckyWheel(_goScenes[8].GetComponent<SceneLuckyWheel>());
 
 		_goRoot.SetActive(true);
+		// The show time the screens' show clips would give, so that input stays paused through a
+		// screen change; the board keeps its own.
+		for (int i = 0; i < _goScenes.Length; i++)
+		{
+			if (i != 2) ((Scene)_goScenes[i].GetComponent(_tScenes[i])).SetShowTime(_fSHOW_TIME);
+		}
 		return _player;
 	}
 
@@ -93,16 +101,22 @@ public class Player
 		return _go;
 	}
 
+	// A window or group with the objects shown inside it.
+	private static void inside(GameObject _goWindow, params GameObject[] _goInside)
+	{
+		foreach (GameObject _go in _goInside) _go.transform.parent = _goWindow.transform;
+	}
+
 	// A window the scene holds hidden, with the objects shown inside it.
 	private static void hidden(GameObject _goWindow, params GameObject[] _goInside)
 	{
-		foreach (GameObject _go in _goInside) _go.transform.parent = _goWindow.transform;
+		inside(_goWindow, _goInside);
 		_goWindow.SetActive(false);
 	}
 
 	private static void setMenu(SceneMenu _menu)
 	{
-		hidden(_menu._components._goQuitWindow, _menu._components._goQuitLabel);
+		hidden(_menu._components._goQuitWindow, _menu._components._goQuitLabel, _menu._components._goBtnQuitYes, _menu._components._goBtnQuitNo);
 		_menu._components._goQuitMask.SetActive(false);
 		_menu._components._goButtonGlints = new GameObject[] { withClip(child(_menu.gameObject, "Glint1")), withClip(child(_menu.gameObject, "Glint2")) };
 		child(_menu.gameObject, "Cloud").AddComponent<Clouds>().speed = 5;
@@ -117,11 +131,16 @@ public class Player
 		while (Resources.Load<TextAsset>("Stage_00/levels" + (_iLevels + 1)) != null) _iLevels++;
 		_select._components._goBtnLevels = new GameObject[_iLevels];
 
+		// The button prefab is an asset, not a shown part of the scene.
 		GameObject _goPrefab = _select._components._goBtnLevelPrefab;
+		GameObject _goAssets = new GameObject("Assets");
+		_goAssets.SetActive(false);
+		_goPrefab.transform.parent = _goAssets.transform;
 		Transform _t = _goPrefab.transform;
 		ButtonLevel _btn = _goPrefab.GetComponent<ButtonLevel>();
 		_btn._components._goUnlock = _t.Find("1.Content/3.Unlock").gameObject;
 		_btn._components._goLock = _t.Find("1.Content/2.Lock").gameObject;
+		_btn._components._goLock.AddComponent<tk2dSprite>().SetSprite("lock");
 		_btn._components._goStar1 = _t.Find("1.Content/4.Stars/1.Star/1.Graphics").gameObject;
 		_btn._components._goStar2 = _t.Find("1.Content/4.Stars/2.Star/1.Graphics").gameObject;
 		_btn._components._goStar3 = _t.Find("1.Content/4.Stars/3.Star/1.Graphics").gameObject;
@@ -150,6 +169,13 @@ public class Player
 		_objects._goPrefEscapeGenerator.AddComponent<EscapeGenerator>();
 		_game._goPrefRandomScarab.AddComponent<RandomScarab>();
 
+		SceneGameComponents _c = _game.GetComponent<SceneGame>()._components;
+		inside(_c._goRulesMoves, _c._goModeLblMoves);
+		inside(_c._goRulesTime, _c._goModeLblTime);
+		inside(_c._goRulesBlocks, _c._goModeLblBlocksBlocks, _c._goModeLblBlocksMoves);
+		inside(_c._goRulesDownfall, _c._goModeLblDownfallFalls, _c._goModeLblDownfallMoves);
+		inside(_c._goRulesEscape, _c._goModeLblEscapeEscp, _c._goModeLblEscapelMoves);
+
 		ScoreSystem _score = _game._scoreSystem;
 		_score._iScoreJewel = 20;
 		_score._iScoreVertical = 60;
@@ -167,11 +193,17 @@ public class Player
 		_score._iScoreEscape = 200;
 	}
 
+	private static void setPause(SceneGamePause _pause)
+	{
+		SceneGamePauseComponents _c = _pause._components;
+		hidden(_c._goConfirmWindow, _c._goConfirmLabel, _c._goBtnConfirmYes, _c._goBtnConfirmNo);
+	}
+
 	private static void setGameOver(SceneGameOver _over)
 	{
 		SceneGameOverComponents _c = _over._components;
 		hidden(_c._goWinWindow, _c._goTopLabel, _c._goCount, _c._goDesc, _c._goBooster);
-		hidden(_c._goStoreWindow, _c._goStoreRateWindow, _c._goStoreThanksWindow);
+		hidden(_c._goStoreWindow, _c._goStoreRateWindow, _c._goStoreThanksWindow, _c._goStoreBtn);
 		_c._goStoreHeader.transform.parent = _c._goStoreRateWindow.transform;
 		_c._goStoreText.transform.parent = _c._goStoreRateWindow.transform;
 		_c._goStoreThanks.transform.parent = _c._goStoreThanksWindow.transform;
@@ -190,7 +222,11 @@ public class Player
 
 	private static void setLuckyWheel(SceneLuckyWheel _wheel)
 	{
-		_wheel._components._goBtnSpin.name = "2.BtnSpin";
+		LuckyWheelComponents _c = _wheel._components;
+		_c._goBtnSpin.name = "2.BtnSpin";
+		// The reward window shows over the mask the spin turns on
+		inside(_c._goWinWindow, _c._goTopLabel, _c._goCount, _c._goDesc, _c._goBooster);
+		hidden(_c._goMask, _c._goWinWindow);
 		LuckyWheelController _controller = _wheel._components._goWheel.GetComponent<LuckyWheelController>();
 		_controller._goLuckyWheel = _wheel.gameObject;
 		_controller._goSelectors = new GameObject[8];
@@ -210,8 +246,23 @@ public class Player
 	public string Run(string _sLine)
 	{
 		string[] _sArgs = _sLine.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (_sArgs.Length == 0) return string.Empty;
+		try
+		{
+			return command(_sArgs);
+		}
+		catch (Exception e)
+		{
+			// As Unity does with an exception in a message handler: logged, and the game goes on.
+			StandIn.LogException(e is TargetInvocationException ? e.InnerException : e);
+			return string.Empty;
+		}
+	}
+
+	private string command(string[] _sArgs)
+	{
 		string _sOut = string.Empty;
-		if (_sArgs.Length == 0) return _sOut;
+		if (_sArgs[0] == "tap" || _sArgs[0] == "back") awaitInput();
 		switch (_sArgs[0])
 		{
 			case "tap":
@@ -243,11 +294,22 @@ public class Player
 				GameEditor _editor = new GameObject("GameEditor").AddComponent<GameEditor>();
 				_editor.Init();
 				return _editor.ExportLevelJSON(_sArgs.Length > 1 ? _sArgs[1] : string.Empty) + "\n";
+			case "preview":
+				_scrScenes.SetSceneLevel(int.Parse(_sArgs[1]));
+				break;
 			default:
 				return "unknown command: " + _sArgs[0] + "\n";
 		}
 		Frames(1);
 		return _sOut;
+	}
+
+	// A tap or back while the game holds input paused (a screen change) waits until the game takes
+	// input again, as a user taps once the screen is ready; at most a second.
+	private void awaitInput()
+	{
+		ButtonsController _buttons = _appController.GetButtonController();
+		for (int i = 0; i < 60 && _buttons.IsEnableInput(); i++) Frames(1);
 	}
 
 	// Calls a method by name on the object's components, as SendMessage does; parameterless
@@ -277,8 +339,8 @@ public class Player
 		return _goFound;
 	}
 
-	// The tk2d UI messages a button sends: press and release from its item, then its click handler
-	// to ButtonsController or, where that has none, to the active scene.
+	// The tk2d UI messages a shown item sends: press and release where it is a button, then its click
+	// handler to ButtonsController or, where that has none, to the active scene.
 	private string tap(string _sHandler, string _sObject)
 	{
 		tk2dUIItem _item = null;
@@ -286,9 +348,13 @@ public class Player
 		{
 			GameObject _go = find(_sObject);
 			if (_go == null) return "no object " + _sObject + "\n";
+			if (!_go.activeInHierarchy) return _sObject + " is not shown\n";
 			_item = _go.GetComponent<tk2dUIItem>();
-			invoke(_goButtons, "ButtonPressed", _item);
-			invoke(_goButtons, "ButtonReleased", _item);
+			if (_go.GetComponents<Button>().Length > 0)
+			{
+				invoke(_goButtons, "ButtonPressed", _item);
+				invoke(_goButtons, "ButtonReleased", _item);
+			}
 		}
 		if (invoke(_goButtons, _sHandler, _item)) return string.Empty;
 		foreach (GameObject _goScene in sceneObjects())
@@ -335,9 +401,13 @@ public class Player
 	/*************************************************
 	 * SCREEN
 	 */
-	/// <summary>What the screen holds: the active scenes, every visible text and, during a level, the board.</summary>
+	/// <summary>
+	/// What the screen holds: the active scenes, every visible text, the sprites the game set
+	/// outside the board and, during a level, the board.
+	/// </summary>
 	public string Show()
 	{
+		Transform _tBoard = game()._gameObjects._goGameBoard.transform;
 		StringBuilder _sb = new StringBuilder();
 		_sb.Append("scene:");
 		foreach (GameObject _goScene in sceneObjects())
@@ -355,9 +425,28 @@ public class Player
 				else if (_c is EasyFontTextMesh) _sText = ((EasyFontTextMesh)_c).Text;
 			}
 			if (!string.IsNullOrEmpty(_sText)) _sb.Append("  ").Append(_go.name).Append(": ").Append(_sText.Replace("\n", " / ")).Append('\n');
+			tk2dBaseSprite[] _sprites = _go.GetComponents<tk2dBaseSprite>();
+			if (_sprites.Length > 0 && _sprites[0].CurrentSprite != string.Empty && !under(_go.transform, _tBoard)) _sb.Append("  ").Append(path(_go.transform)).Append(" = ").Append(_sprites[0].CurrentSprite).Append('\n');
 		}
 		if (_scrScenes._scenes._goSceneGame.activeSelf) showBoard(_sb);
 		return _sb.ToString();
+	}
+
+	private static bool under(Transform _t, Transform _tParent)
+	{
+		for (; _t != null; _t = _t.parent)
+		{
+			if (_t == _tParent) return true;
+		}
+		return false;
+	}
+
+	// The object's path below its scene (or the root), e.g. _goContent/2.BtnLevel/1.Content/4.Stars/1.Star/1.Graphics.
+	private string path(Transform _t)
+	{
+		string _sPath = _t.name;
+		for (_t = _t.parent; _t != null && _t.parent != null && _t.GetComponents<Scene>().Length == 0; _t = _t.parent) _sPath = _t.name + "/" + _sPath;
+		return _sPath;
 	}
 
 	private void showBoard(StringBuilder _sb)
@@ -376,16 +465,19 @@ public class Player
 			_sb.Append('\n');
 		}
 		_sb.Append("   ");
-		for (int x = 0; x < _jewels.GetLength(0); x++) _sb.Append("  ").Append(x).Append(' ');
+		for (int x = 0; x < _jewels.GetLength(0); x++) _sb.Append(" ").Append(x).Append("    ");
 		_sb.Append('\n');
 	}
 
-	// Three letters a cell: colour (0-6, '*' any, '-' none, '.' a hole), piece and rope.
+	// Five letters a cell: colour (0-6, '*' any, '-' none, '.' a hole), piece, rope, the block's
+	// layers (1-3) and '!' on a hinted jewel.
 	// Pieces: h horizontal bomb, v vertical, c classic, s spectrum, d downfall, e escaper, b box.
 	private static string cell(Game _game, Jewel _jewel, int _iX, int _iY)
 	{
-		if (!_game.isPossibleGamePosition(_iX, _iY)) return "   ";
-		if (_jewel == null || !_jewel.isEnable()) return ".  ";
+		if (!_game.isPossibleGamePosition(_iX, _iY)) return "     ";
+		Block _block = _game._gameObjects._goTileObjContainer.transform.Find("tile" + _iX + "_" + _iY).GetComponent<Block>();
+		string _sBlock = _block._bIsActive && _block._iType > 0 ? _block._iType.ToString() : " ";
+		if (_jewel == null || !_jewel.isEnable()) return ".  " + _sBlock + " ";
 		string _sPiece;
 		switch (_jewel._iBonus)
 		{
@@ -398,7 +490,8 @@ public class Player
 			case 10: case 11: case 12: _sPiece = "b"; break;
 			default: _sPiece = " "; break;
 		}
-		string _sType = _jewel._iBonus >= 10 || _jewel._iBonus == 4 || _jewel._iBonus == 5 ? "-" : _jewel._iType > 9 || _jewel._iBonus == 3 ? "*" : _jewel._iType.ToString();
-		return _sType + _sPiece + (_jewel._iExtra > 0 ? "r" : " ");
+		string _sType = _jewel._iBonus >= 10 || _jewel._iBonus == 4 ? "-" : _jewel._iType > 9 || _jewel._iBonus == 3 ? "*" : _jewel._iType.ToString();
+		bool _bHint = _jewel.GetComponent<Animation>().clip == _jewel._animations._Hint;
+		return _sType + _sPiece + (_jewel._iExtra > 0 ? "r" : " ") + _sBlock + (_bHint ? "!" : " ");
 	}
 }

@@ -349,7 +349,7 @@ namespace UnityEngine
 			if (Invoke(mb, name, value) is IEnumerator e) mb.StartCoroutine(e);
 			return true;
 		}
-		internal static void LogException(Exception e)
+		public static void LogException(Exception e)
 		{
 			Exceptions.Add(e.ToString());
 			Console.Error.WriteLine(e);

@@ -13,7 +13,7 @@ namespace UnityEngine
 		static string File => Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") is string f && f != "" ? f : "playerprefs.json";
 		static Dictionary<string, JsonElement> Prefs => _prefs ?? Load();
 		internal static Dictionary<string, JsonElement> Load() =>
-			_prefs = System.IO.File.Exists(File) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(File)) : new Dictionary<string, JsonElement>();
+			_prefs = System.IO.File.Exists(File) && System.IO.File.ReadAllText(File).Trim() != "" ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(System.IO.File.ReadAllText(File)) : new Dictionary<string, JsonElement>();
 
 		static void Set(string key, object value)
 		{
