@@ -166,15 +166,13 @@ public class ScreenJobsTests
 			s.Scenes.SetSceneGameOver(eGameMode.moves, false, 0, 0, 0, 0);
 			s.Run("wait 2");
 			SceneGameOver _over = s.Scenes.GetGameOverScene();
-			_over.RateShow();
-			s.Run("tap ButtonRate 2.Star", "wait 1");
+			s.Run("tap RateShow", "tap ButtonRate 2.Star", "wait 1");
 			Assert.Equal(2, s.Pref("ratedStars"));
 			Assert.True(_over._components._goStoreThanksWindow.activeSelf);
 			s.Run("wait 3");
 			Assert.False(_over._components._goStoreWindow.activeSelf);
 
-			_over.RateShow();
-			s.Run("tap ButtonRate 5.Star", "wait 2");
+			s.Run("tap RateShow", "tap ButtonRate 5.Star", "wait 2");
 			Assert.Equal(1, s.Pref("rated"));
 			Assert.Equal(5, s.Pref("ratedStars"));
 			Assert.False(_over._components._goStoreWindow.activeSelf);
@@ -187,8 +185,7 @@ public class ScreenJobsTests
 		using (Session s = new Session())
 		{
 			s.Run("tap ButtonPlayMenu _goBtnPlay", "wait 2");
-			s.Scenes.SetSceneLevel(1);
-			s.Run("wait 2");
+			s.Run("preview 1", "wait 2");
 			Assert.Equal("7.SceneLevel", s.ActiveScenes());
 			Assert.Contains("_goFntTitle: Level 1", s.Show());
 			s.Run("tap ButtonPlaySelectedLevel _goBtnPlay", "wait 6");
