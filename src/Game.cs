@@ -999,7 +999,8 @@ public class Game : MonoBehaviour
 		}
 	}
 
-	// The bomb goes on the given cell, the swapped jewel or a plain jewel of the run, tried from its second cell on and its first last
+	// The bomb goes on the given cell, the swapped jewel or a plain jewel of the run, tried from the
+	// run's second cell on and its first cell last
 	private void placeBomb(int[] _iRun, int _iPrefX, int _iPrefY, int _iBonus, Jewel _jA, Jewel _jB, bool[,] _bKill)
 	{
 		List<int> _lCandidates = new List<int>();

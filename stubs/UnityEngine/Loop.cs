@@ -211,11 +211,10 @@ namespace UnityEngine
 		static void Visibility()
 		{
 			if (!_camera || !_camera.gameObject.activeInHierarchy) _camera = Camera.main;
-			Camera cam = _camera;
 			foreach (MonoBehaviour mb in _watched.ToArray())
 			{
 				if (mb._bDead) continue;
-				bool seen = cam != null && mb._go.activeInHierarchy && cam.Sees(mb.transform.position);
+				bool seen = _camera && mb._go.activeInHierarchy && _camera.Sees(mb.transform.position);
 				if (seen == mb._bVisible) continue;
 				mb._bVisible = seen;
 				Message(mb, seen ? "OnBecameVisible" : "OnBecameInvisible");
