@@ -204,9 +204,8 @@ public class Player
 		SceneGameOverComponents _c = _over._components;
 		hidden(_c._goWinWindow, _c._goTopLabel, _c._goCount, _c._goDesc, _c._goBooster);
 		hidden(_c._goStoreWindow, _c._goStoreRateWindow, _c._goStoreThanksWindow, _c._goStoreBtn);
-		_c._goStoreHeader.transform.parent = _c._goStoreRateWindow.transform;
-		_c._goStoreText.transform.parent = _c._goStoreRateWindow.transform;
-		_c._goStoreThanks.transform.parent = _c._goStoreThanksWindow.transform;
+		inside(_c._goStoreRateWindow, _c._goStoreHeader, _c._goStoreText);
+		inside(_c._goStoreThanksWindow, _c._goStoreThanks);
 		_c._goMask.SetActive(false);
 		withClip(_c._goSprStar1);
 		withClip(_c._goSprStar2);
@@ -227,10 +226,10 @@ public class Player
 		// The reward window shows over the mask the spin turns on
 		inside(_c._goWinWindow, _c._goTopLabel, _c._goCount, _c._goDesc, _c._goBooster);
 		hidden(_c._goMask, _c._goWinWindow);
-		LuckyWheelController _controller = _wheel._components._goWheel.GetComponent<LuckyWheelController>();
+		LuckyWheelController _controller = _c._goWheel.GetComponent<LuckyWheelController>();
 		_controller._goLuckyWheel = _wheel.gameObject;
 		_controller._goSelectors = new GameObject[8];
-		for (int i = 0; i < 8; i++) _controller._goSelectors[i] = withClip(child(_wheel._components._goWheel, "Selector" + (i + 1)));
+		for (int i = 0; i < 8; i++) _controller._goSelectors[i] = withClip(child(_c._goWheel, "Selector" + (i + 1)));
 		_controller.animationCurves = new List<AnimationCurve> { AnimationCurve.EaseInOut(0, 0, 1, 1) };
 	}
 
