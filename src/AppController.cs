@@ -189,13 +189,12 @@ public class AppController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Flips _bEnableInput for _fDelay seconds and then flips it back. Overlapping calls therefore
-	/// cancel each other out.
+	/// Turns _bEnableInput off for _fDelay seconds and then back on.
 	/// </summary>
 	public IEnumerator PauseInput(float _fDelay) {
-        _bEnableInput = !_bEnableInput;
+        _bEnableInput = false;
         yield return new WaitForSeconds(_fDelay);
-		_bEnableInput = !_bEnableInput;
+		_bEnableInput = true;
 		_scrControllerButtons.SetEnableInput(false);
     }
 

@@ -53,6 +53,7 @@ public class EditorComponent : MonoBehaviour
     /// </summary>
     public virtual bool         Show (int _itype, bool _bOffRenderer = false) {
         _bIamActive             = true;
+        _iType                  = _itype;
 
         return true;
     }

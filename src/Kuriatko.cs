@@ -61,8 +61,8 @@ public class Kuriatko : MonoBehaviour {
             {
                 RandomAnimPlaying = true;
                 SoundTap();
-                gameObject.GetComponent<Spine.Unity.SkeletonAnimation>().state.SetAnimation(0, AnimName, false);
-                gameObject.GetComponent<Spine.Unity.SkeletonAnimation>().state.Complete += delegate (Spine.TrackEntry entry)
+                // The handler goes on this animation's entry, so it runs once, when that animation ends.
+                gameObject.GetComponent<Spine.Unity.SkeletonAnimation>().state.SetAnimation(0, AnimName, false).Complete += delegate (Spine.TrackEntry entry)
                 {
                     _animBubble.Stop();
                     _goBubble.transform.localScale = Vector3.zero;

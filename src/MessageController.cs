@@ -113,12 +113,12 @@ public class MessageController : MonoBehaviour
     {
         _iType = _type;
         _iActualPlayingMess = _type;
-        _bIsActive = true;
         setSprite(_type);
         // Stops tweens still running from the previous message so they cannot keep writing
         // rotation or alpha over the new one.
         iTween.Stop(gameObject);
         reset();
+        _bIsActive = true;
         
         Hashtable _hashtableParamsRotation = null;
         _hashtableParamsRotation = new Hashtable();

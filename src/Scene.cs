@@ -61,9 +61,6 @@ public class Scene : MonoBehaviour
 	{
 		Init(_controller);
 		this._bEnablePremiumBuild  = _bEnablePremiumBuild;
-		// Init(_controller) already ran initVars; this second call resets the timings again after
-		// the premium flag is stored.
-		initVars();
 		// Split('.')[1] throws IndexOutOfRangeException when the GameObject name has no '.', so
 		// scene objects need a dotted name.
 		Util.WriteLog(this.GetType().ToString(), "Init(*)", "class Scene: " + (this.name.Split('.')[1]) + ", method Init must be overrided");
@@ -278,9 +275,7 @@ public class Scene : MonoBehaviour
 				// Unlike the show loop there is no null check here, so a non-AudioVideoComponent
 				// entry throws.
 				_component.SetHideDelay(_fHideTime);
-				// The reverse branch adds the show length, not the hide length, so its total
-				// differs from the forward branch when the two differ.
-				_fHideTime += _component.GetShowAnimationLenght() + _fDelayOffset;
+				_fHideTime += _component.GetHideAnimationLenght() + _fDelayOffset;
 			}
 		}
 		else

@@ -295,7 +295,7 @@ public class SceneGame : Scene
 
 	public void HideGame()
 	{
-		_bIsEnableControls = true;
+		_bIsEnableControls = false;
 		_components._goPauseBtn.GetComponent<Animation>().Play("btnHideScaleDown");
 	}
 
@@ -1075,11 +1075,11 @@ public class SceneGame : Scene
             }
             else if (_scrGame.happyMomentBombExists())
             {
-                setFinalPropery(3, GameState.happy);
+                setFinalPropery(2, GameState.happy);
             }
             else
             {
-                setFinalPropery(3, GameState.win);
+                setFinalPropery(2, GameState.win);
             }
         } else if (_iScore > _configLevel._iScoreMinimum) {
             if (_iMoves > 0)
@@ -1088,11 +1088,11 @@ public class SceneGame : Scene
             }
             else if (_scrGame.happyMomentBombExists())
             {
-                setFinalPropery(3, GameState.happy);
+                setFinalPropery(1, GameState.happy);
             }
             else
             {
-                setFinalPropery(3, GameState.win);
+                setFinalPropery(1, GameState.win);
             }
         } else {
             setFinalPropery(0, GameState.lose);

@@ -244,6 +244,8 @@ public class SceneGameOver : Scene {
         } else {
             showReward = false;
         }
+        // The rate popup follows the count until the player has rated once.
+        showRate = PlayerPrefs.GetInt("rated", 0) == 0;
 
         // The score and stars are saved only on a new best, so a worse replay never lowers the
         // stored stars.
@@ -608,6 +610,7 @@ public class SceneGameOver : Scene {
         base.Show();
         ShowAllElements();
         StartCoroutine( WaitForDelay() );
+        setStarsSprites(_iLevelEarnedScore);
     }
 
     override public void Hide() {

@@ -68,7 +68,7 @@ public class SceneLuckyWheel : Scene
         _txtBtnSpinLabel.text = _appController.GetConfigTexts().getString(31);
         _txtTopLabel.text = _appController.GetConfigTexts().getString(46);
         _txtFirstSpin.text = _appController.GetConfigTexts().getString(48);
-        // Captured after the components are looked up, because _sprMask is only assigned in
+        // Captured after the components are looked up, because _sprMask is assigned in
         // initComponents.
         color = _sprMask.color;
     }
@@ -130,6 +130,12 @@ public class SceneLuckyWheel : Scene
         _components._goGlow.transform.localScale = new Vector3(0f, 0f, 1f);
 
         _components._goMask.SetActive(false);
+        // OnEnable can run before Init, so the mask and its colour are looked up here if not set yet.
+        if (!_sprMask)
+        {
+            _sprMask = _components._goMask.GetComponent<tk2dSprite>();
+            color = _sprMask.color;
+        }
         color.a = 0f;
         _sprMask.color = color;
         maskShown = false;

@@ -85,7 +85,7 @@ public class LevelJobsTests
 			s.Run("wait 12");
 			Assert.Contains("_goFntTitle: You win", s.Show());
 			Assert.Equal(1, s.Pref("firstLuckyWheel"));
-			s.Run("tap ButtonHideReward", "wait 4");
+			s.Run("tap ButtonHideReward", "wait 1", "tap ButtonRateHide _goStoreBtn", "wait 4");
 			Assert.Equal("9.SceneLuckyWheel", s.ActiveScenes());
 			s.Run("tap ButtonSpinWheel 2.BtnSpin", "wait 12");
 			Assert.Equal(2, s.Pref("firstLuckyWheel"));
@@ -176,7 +176,7 @@ public class LevelJobsTests
 	[Fact]
 	public void J10_PiecesBroughtDownAreCountedUntilTheLevelIsWon()
 	{
-		using (Session s = new Session(Session._sALL_UNLOCKED, 3))
+		using (Session s = new Session(Session._sALL_UNLOCKED, 8))
 		{
 			s.StartLevel(4);
 			int _iDownfalls = s.SceneGame.getDownfalls();
@@ -285,10 +285,17 @@ public class LevelJobsTests
 	[Fact]
 	public void J15_J43_CascadesArePraisedAndAroundBombsShakeTheCamera()
 	{
-		using (Session s = new Session("{}", 7))
+		using (Session s = new Session("{}", 8))
 		{
 			s.StartLevel(1);
 			MessageController _messages = s.Game._gameObjects._goMessageContainer.GetComponent<MessageController>();
+			// Six runs queue two praises: the first keeps its pop-up until its time is up.
+			for (int i = 0; i < 6; i++) _messages.updateCounter();
+			s.Run("wait 1");
+			Assert.True(_messages._goNicelyDone.activeInHierarchy);
+			s.Run("wait 1.5");
+			Assert.True(_messages._goExcellent.activeInHierarchy);
+			s.Run("wait 2");
 			Transform _tCamera = Camera.main.transform;
 			bool _bPraised = false, _bShaken = false;
 			for (int i = 0; i < 20 && SceneGame.getGameState() == GameState.play; i++)

@@ -163,10 +163,11 @@ public class ScreenJobsTests
 		using (Session s = new Session())
 		{
 			s.StartLevel(1);
-			s.Scenes.SetSceneGameOver(eGameMode.moves, false, 0, 0, 0, 0);
-			s.Run("wait 2");
+			s.Scenes.SetSceneGameOver(eGameMode.moves, false, 100, 0, 0, 0);
+			s.Run("wait 4");
 			SceneGameOver _over = s.Scenes.GetGameOverScene();
-			s.Run("tap RateShow", "tap ButtonRate 2.Star", "wait 1");
+			Assert.True(_over._components._goStoreWindow.activeSelf);
+			s.Run("tap ButtonRate 2.Star", "wait 1");
 			Assert.Equal(2, s.Pref("ratedStars"));
 			Assert.True(_over._components._goStoreThanksWindow.activeSelf);
 			s.Run("wait 3");

@@ -10,14 +10,19 @@ namespace Spine
 	{
 		internal string _sAnimationName;
 		internal bool _bLoop, _bCompleted;
+		public event TrackEntryDelegate Complete;
+
+		internal void complete()
+		{
+			_bCompleted = true;
+			if (Complete != null) Complete(this);
+		}
 	}
 
 	// One track (the game uses track 0). Blank animations have zero length: a non-looping entry, or a
 	// looping one with an entry queued after it, completes on the next update.
 	public class AnimationState
 	{
-		public event TrackEntryDelegate Complete;
-
 		private TrackEntry _current;
 		private readonly Queue<TrackEntry> _qNext = new Queue<TrackEntry>();
 
@@ -40,9 +45,8 @@ namespace Spine
 		{
 			if (_current == null || _current._bCompleted || (_current._bLoop && _qNext.Count == 0)) return;
 			TrackEntry _done = _current;
-			_done._bCompleted = true;
 			if (_qNext.Count > 0) _current = _qNext.Dequeue();
-			if (Complete != null) Complete(_done);
+			_done.complete();
 		}
 	}
 }
