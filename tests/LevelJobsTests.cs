@@ -10,7 +10,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J06_J07_J45_LevelStartsWithGoalsThenASwipeOrTwoTapsSpendAMoveAndScore()
+	public void LevelStartsWithGoalsThenASwipeOrTwoTapsSpendAMoveAndScore()
 	{
 		using (Session s = new Session())
 		{
@@ -36,7 +36,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J17_J19_J23_WinningSavesScoreStarsUnlocksTheNextLevelAndPaysTheReward()
+	public void WinningSavesScoreStarsUnlocksTheNextLevelAndPaysTheReward()
 	{
 		using (Session s = new Session("{}", 2))
 		{
@@ -61,7 +61,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J07_J18_WeakPlayLosesAMovesLevel()
+	public void WeakPlayLosesAMovesLevel()
 	{
 		using (Session s = new Session("{}", 7))
 		{
@@ -76,7 +76,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J33_J35_WinningLevelThreeOpensTheWheelForItsFirstSpinThenLevelSelect()
+	public void WinningLevelThreeOpensTheWheelForItsFirstSpinThenLevelSelect()
 	{
 		using (Session s = new Session("{\"levelScore3\":1}"))
 		{
@@ -95,7 +95,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J21_NextLevelStartsAfterAWin()
+	public void NextLevelStartsAfterAWin()
 	{
 		using (Session s = new Session("{}", 2))
 		{
@@ -109,7 +109,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J08_J18_J22_TimeRunsOutToALossThenRestartPlaysTheLevelAgain()
+	public void TimeRunsOutToALossThenRestartPlaysTheLevelAgain()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
@@ -129,7 +129,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J08_PlayingUntilTheTimeRunsOutWinsATimeLevel()
+	public void PlayingUntilTheTimeRunsOutWinsATimeLevel()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
@@ -142,7 +142,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J09_J10_RunningOutOfMovesWithGoalsLeftLosesBlocksAndDownfallLevels()
+	public void RunningOutOfMovesWithGoalsLeftLosesBlocksAndDownfallLevels()
 	{
 		foreach (int _iLevel in new int[] { 3, 4 })
 		{
@@ -159,7 +159,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J09_BlocksBreakUnderMatchesUntilTheLevelIsWon()
+	public void BlocksBreakUnderMatchesUntilTheLevelIsWon()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
@@ -174,7 +174,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J10_PiecesBroughtDownAreCountedUntilTheLevelIsWon()
+	public void PiecesBroughtDownAreCountedUntilTheLevelIsWon()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED, 8))
 		{
@@ -189,7 +189,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J11_EscapersRiseEachMoveAndAreCaughtUntilTheLevelIsWon()
+	public void EscapersRiseEachMoveAndAreCaughtUntilTheLevelIsWon()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
@@ -222,7 +222,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J12_ExtraMoveBoosterMakesTheNextSwapFree()
+	public void ExtraMoveBoosterMakesTheNextSwapFree()
 	{
 		using (Session s = new Session("{\"bonusMove\":2}"))
 		{
@@ -238,7 +238,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J12_DestroyBoosterDestroysTheTappedJewel()
+	public void DestroyBoosterDestroysTheTappedJewel()
 	{
 		using (Session s = new Session("{\"bonusDestroy\":1}"))
 		{
@@ -254,7 +254,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J12_RandomBoosterTurnsJewelsIntoBombs()
+	public void RandomBoosterTurnsJewelsIntoBombs()
 	{
 		using (Session s = new Session("{\"bonusRandom\":1}"))
 		{
@@ -267,7 +267,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J13_IdleBoardShowsAHint()
+	public void IdleBoardShowsAHint()
 	{
 		using (Session s = new Session())
 		{
@@ -283,7 +283,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J15_J43_CascadesArePraisedAndAroundBombsShakeTheCamera()
+	public void CascadesArePraisedAndAroundBombsShakeTheCamera()
 	{
 		using (Session s = new Session("{}", 8))
 		{
@@ -314,7 +314,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J16_LeftoverBombsPlayTheHappyMomentBeforeTheWin()
+	public void LeftoverBombsPlayTheHappyMomentBeforeTheWin()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
@@ -330,7 +330,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J24_J25_PauseFreezesTheLevelAndContinueResumesIt()
+	public void PauseFreezesTheLevelAndContinueResumesIt()
 	{
 		using (Session s = new Session())
 		{
@@ -352,7 +352,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J26_RestartFromPauseStartsTheLevelAgain()
+	public void RestartFromPauseStartsTheLevelAgain()
 	{
 		using (Session s = new Session())
 		{
@@ -369,7 +369,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J27_PauseLeavesForLevelSelectOnlyWhenConfirmed()
+	public void PauseLeavesForLevelSelectOnlyWhenConfirmed()
 	{
 		using (Session s = new Session())
 		{
@@ -383,7 +383,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J28_InstructionsFromPauseReturnToPause()
+	public void InstructionsFromPauseReturnToPause()
 	{
 		using (Session s = new Session())
 		{
@@ -402,7 +402,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J23_J29_AfterAPausedLevelEndsBackLeavesTheGameForTheMenu()
+	public void AfterAPausedLevelEndsBackLeavesTheGameForTheMenu()
 	{
 		using (Session s = new Session(Session._sALL_UNLOCKED))
 		{
@@ -418,7 +418,7 @@ public class LevelJobsTests
 	}
 
 	[Fact]
-	public void J39_RulesWindowPausesTheLevelUntilHidden()
+	public void RulesWindowPausesTheLevelUntilHidden()
 	{
 		using (Session s = new Session())
 		{

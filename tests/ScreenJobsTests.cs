@@ -17,7 +17,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J01_StartUpShowsTheMenuWithItsTexts()
+	public void StartUpShowsTheMenuWithItsTexts()
 	{
 		using (Session s = new Session())
 		{
@@ -30,7 +30,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J02_StartUpWithTheFirstSpinPendingOpensTheWheel()
+	public void StartUpWithTheFirstSpinPendingOpensTheWheel()
 	{
 		using (Session s = new Session("{\"firstLuckyWheel\":1}"))
 		{
@@ -40,7 +40,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J03_J04_J05_LevelSelectShowsLocksAndGoesBack()
+	public void LevelSelectShowsLocksAndGoesBack()
 	{
 		using (Session s = new Session("{\"levelScore2\":1200,\"levelStars2\":2}"))
 		{
@@ -62,7 +62,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J29_J30_InstructionsAndAboutOpenFromTheMenuAndGoBack()
+	public void InstructionsAndAboutOpenFromTheMenuAndGoBack()
 	{
 		using (Session s = new Session())
 		{
@@ -77,7 +77,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J31_MusicSettingIsKeptAcrossARestartOfTheProgram()
+	public void MusicSettingIsKeptAcrossARestartOfTheProgram()
 	{
 		string _sPrefs;
 		using (Session s = new Session())
@@ -99,7 +99,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J36_J37_QuitConfirmOpensClosesWithBackAndQuits()
+	public void QuitConfirmOpensClosesWithBackAndQuits()
 	{
 		using (Session s = new Session())
 		{
@@ -117,7 +117,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J33_J35_FirstSpinPaysThreeExtraMovesArmsTheTimerAndClosesOnATap()
+	public void FirstSpinPaysThreeExtraMovesArmsTheTimerAndClosesOnATap()
 	{
 		using (Session s = new Session("{\"firstLuckyWheel\":1}"))
 		{
@@ -136,7 +136,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J34_DailyTimerCountsDownThenTheMenuButtonOpensTheWheel()
+	public void DailyTimerCountsDownThenTheMenuButtonOpensTheWheel()
 	{
 		long _lNow = now();
 		using (Session s = new Session("{\"firstLuckyWheel\":2,\"luckyWheel\":0,\"DailyTimer\":" + (_lNow + 3600) + "}"))
@@ -158,7 +158,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J20_RateWindowSavesTheRatingAndThanksOrOpensTheStore()
+	public void RateWindowSavesTheRatingAndThanksOrOpensTheStore()
 	{
 		using (Session s = new Session())
 		{
@@ -181,7 +181,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J38_LevelPreviewShowsTheLevelAndPlaysIt()
+	public void LevelPreviewShowsTheLevelAndPlaysIt()
 	{
 		using (Session s = new Session())
 		{
@@ -196,7 +196,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J40_LevelEditorExportsEncryptedJson()
+	public void LevelEditorExportsEncryptedJson()
 	{
 		using (Session s = new Session())
 		{
@@ -210,7 +210,7 @@ public class ScreenJobsTests
 	}
 
 	[Fact]
-	public void J41_TextsFollowTheDeviceLanguage()
+	public void TextsFollowTheDeviceLanguage()
 	{
 		using (Session s = new Session("{}", 1, "de_DE.UTF-8"))
 		{
