@@ -116,7 +116,7 @@ public class AudioVideoComponent : MonoBehaviour {
 		_source.Play();
 	}
 	
-	public float GetShowAnimationLenght()
+	public float GetShowAnimationLength()
 	{
 		// Without the manual flag, a missing show clip throws here.
 		if(_bManulShowDelay)
@@ -125,7 +125,7 @@ public class AudioVideoComponent : MonoBehaviour {
 		return _animations._acShow.length;
 	}
 	
-	public float GetHideAnimationLenght()
+	public float GetHideAnimationLength()
 	{
 		// A missing hide clip gives 0 even when a manual hide delay is set.
 		if(!_animations._acHide)

@@ -24,7 +24,7 @@ public class ButtonLevel : Button {
 	
 	//UI elements
 	private string			_sStarEarned;
-	private string			_sStarLosed;
+	private string			_sStarLost;
 	
 	private tk2dSprite		_tk2dSprStar1;
 	private tk2dSprite		_tk2dSprStar2;
@@ -37,11 +37,11 @@ public class ButtonLevel : Button {
 	{
 		InitComponents();
 		// Star sprites and the number label must be found before setLevelNum writes the text.
-		intiLevelComponents();
+		initLevelComponents();
 		setLevelNum();
 	}
 	
-	private void intiLevelComponents()
+	private void initLevelComponents()
 	{
 		_tk2dSprStar1 = _components._goStar1.GetComponent<tk2dSprite>();
 		_tk2dSprStar2 = _components._goStar2.GetComponent<tk2dSprite>();
@@ -49,7 +49,7 @@ public class ButtonLevel : Button {
 		_fntLevelNum  = _components._goFntLvlNum.GetComponent<TextMeshPro>() ;
 
 		_sStarEarned = "SPR_stars/0";
-		_sStarLosed	 = "SPR_stars/1";
+		_sStarLost	 = "SPR_stars/1";
 	}
 	
 	private void setLevelNum()
@@ -105,9 +105,9 @@ public class ButtonLevel : Button {
 		// Locked levels show all stars lost whatever was saved.
 		if(!_bIsUnlocked)
 		{
-			_tk2dSprStar1.SetSprite(_sStarLosed);
-			_tk2dSprStar2.SetSprite(_sStarLosed);
-			_tk2dSprStar3.SetSprite(_sStarLosed);
+			_tk2dSprStar1.SetSprite(_sStarLost);
+			_tk2dSprStar2.SetSprite(_sStarLost);
+			_tk2dSprStar3.SetSprite(_sStarLost);
 			return;
 		}
 
@@ -121,16 +121,16 @@ public class ButtonLevel : Button {
 		{
 			_tk2dSprStar1.SetSprite(_sStarEarned);
 			_tk2dSprStar2.SetSprite(_sStarEarned);
-			_tk2dSprStar3.SetSprite(_sStarLosed);
+			_tk2dSprStar3.SetSprite(_sStarLost);
 		}else if(_iEarnedStars == 1)
 		{
 			_tk2dSprStar1.SetSprite(_sStarEarned);
-			_tk2dSprStar2.SetSprite(_sStarLosed);
-			_tk2dSprStar3.SetSprite(_sStarLosed);
+			_tk2dSprStar2.SetSprite(_sStarLost);
+			_tk2dSprStar3.SetSprite(_sStarLost);
 		}else{
-			_tk2dSprStar1.SetSprite(_sStarLosed);
-			_tk2dSprStar2.SetSprite(_sStarLosed);
-			_tk2dSprStar3.SetSprite(_sStarLosed);
+			_tk2dSprStar1.SetSprite(_sStarLost);
+			_tk2dSprStar2.SetSprite(_sStarLost);
+			_tk2dSprStar3.SetSprite(_sStarLost);
 		}
 	}
 	

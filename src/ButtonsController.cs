@@ -88,13 +88,13 @@ public class ButtonsController : MonoBehaviour {
 		if(IsEnableInput()) return;
 
 		if(Input.GetKeyDown(KeyCode.Escape))
-			_appController.GetSceneController().CallPrewiousScene();
+			_appController.GetSceneController().CallPreviousScene();
 	}
 
 	public void BackButton(){
 		if(IsEnableInput()) return;
 
-		_appController.GetSceneController().CallPrewiousScene();
+		_appController.GetSceneController().CallPreviousScene();
 	}
 
 	public void ButtonPlayMenu(tk2dUIItem _item){

@@ -57,7 +57,7 @@ public class CameraController:MonoBehaviour
 		if( _eCamera == eCamera._eCameraLadscape)
 		{
 			// switch to portrait cam
-			SetPortait();	
+			SetPortrait();	
 		}
 		// if portrait -> landscape
 		else if( _eCamera == eCamera._eCameraPortrait)
@@ -66,7 +66,7 @@ public class CameraController:MonoBehaviour
 			SetLandscape();
 		}
 	}
-	public void SetPortait()
+	public void SetPortrait()
 	{
 	}
 	public void SetLandscape()
@@ -138,13 +138,13 @@ public class CameraController:MonoBehaviour
 		}
 	}
 
-	public void ShakeCamera(float _shakeDuration, float _shakeAmount, float _descreaseFactor)
+	public void ShakeCamera(float _shakeDuration, float _shakeAmount, float _decreaseFactor)
 	{
 		// set new values
 		originalShakeDuration = _shakeDuration;
 		shakeDuration = _shakeDuration;
 		shakeAmount = _shakeAmount;
-		decreaseFactor = _descreaseFactor;
+		decreaseFactor = _decreaseFactor;
 		pingPong = 0;
 		shaketrue = true;
 	}

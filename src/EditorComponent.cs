@@ -43,13 +43,13 @@ public class EditorComponent : MonoBehaviour
     /// <summary>
     /// Toggles visibility: an active object is hidden, an inactive one is shown.
     /// </summary>
-    public void                 Selecet (eType _etype, int _itype) {
+    public void                 Select (eType _etype, int _itype) {
         if (_bIamActive) Hide();
         else Show(_itype);
     }
 
     /// <summary>
-    /// Overrides should call base so the active flag that Selecet toggles on stays correct.
+    /// Overrides should call base so the active flag that Select toggles on stays correct.
     /// </summary>
     public virtual bool         Show (int _itype, bool _bOffRenderer = false) {
         _bIamActive             = true;

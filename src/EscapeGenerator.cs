@@ -25,7 +25,7 @@ public class EscapeGenerator : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (_bIsActive) {
-			rotote();
+			rotate();
 		}
 	}
 
@@ -37,7 +37,7 @@ public class EscapeGenerator : MonoBehaviour {
 	}
 	
 	//lets rotating
-	private void rotote() {
+	private void rotate() {
 		_goVirBg.transform.eulerAngles += _v3Left;
 		_goVirFg.transform.eulerAngles += _v3Right;
     }

@@ -565,7 +565,7 @@ public class Game : MonoBehaviour
 		if (_fIdle >= _fHINT_DELAY && !_bHintOn)
 		{
 			_bHintOn = true;
-			_alHint = new ArrayList(_hint.getHintConmbination());
+			_alHint = new ArrayList(_hint.getHintCombination());
 			foreach (Jewel _jewel in _alHint)
 				_jewel.playAutohint();
 		}
@@ -730,7 +730,7 @@ public class Game : MonoBehaviour
 		if (!_bStarted || _bPause || _eTurn != TurnState.idle || SceneGame.getGameState() != GameState.play)
 			return false;
 
-		if (!_scene.IsEnableControlls() || _scene.ShowInProgress() || !isBoardStill())
+		if (!_scene.IsEnableControls() || _scene.ShowInProgress() || !isBoardStill())
 			return false;
 
 		return _scene.IsModeTime() ? !_scene.IsTimeUp() : _scene.IsPossibleMoves();
@@ -1341,7 +1341,7 @@ public class Game : MonoBehaviour
 				continue;
 
 			_jewel.downfallReceiveProperty(_scene._components._goDownfallTarget.transform.position);
-			_jewel.startDownfallRecevive();
+			_jewel.startDownfallReceive();
 		}
 	}
 
@@ -1949,7 +1949,7 @@ public class Game : MonoBehaviour
 			_scene.updateBlocksCount(_iBlocksDestroyed);
 	}
 
-	public void intDownfalls()
+	public void incDownfalls()
 	{
 		_scene.incScore(_scoreSystem._iScoreDownFall);
 		playSound(_scene._sounds._acDownfall);

@@ -21,7 +21,7 @@ public class GameConfig
 	public string	_sGameObjectVerticalBomb	= "SPR_bombsvertical/";
 	public string	_sGameObjectHorizontalBomb	= "SPR_bombshorizontal/";
 	public string	_sGameObjectClassicBomb		= "SPR_bombsaround/";
-	public string	_sGameObjectSpectrumcBomb	= "IMG_bombsSpectrum";
+	public string	_sGameObjectSpectrumBomb	= "IMG_bombsSpectrum";
 	public string	_sGameObjectEscape			= "SPR_flacons/";
 	public string	_sGameObjectDownfall		= "IMG_pearl";
 

@@ -15,7 +15,7 @@ public class GameEditor : MonoBehaviour
     public EditorComponents _components;
     public eObjectInputState    _eInputState;
     
-    private bool                            _bControllsTouch;
+    private bool                            _bControlsTouch;
     private AppConfig                       _configApp;
     private LevelConfig                     _configLevel;
     private GameConfig                      _configGame;
@@ -44,21 +44,21 @@ public class GameEditor : MonoBehaviour
     {
         // Desktop, editor and WebGL platforms are listed and the result is then inverted, so touch
         // input is used only on the platforms not listed.
-        _bControllsTouch = Application.platform == RuntimePlatform.WindowsPlayer
+        _bControlsTouch = Application.platform == RuntimePlatform.WindowsPlayer
             || Application.platform == RuntimePlatform.WindowsEditor
                 || Application.platform == RuntimePlatform.OSXEditor
         || Application.platform == RuntimePlatform.OSXPlayer
             || Application.platform == RuntimePlatform.LinuxPlayer
                 || Application.platform == RuntimePlatform.WebGLPlayer;
     
-        _bControllsTouch = !_bControllsTouch;
+        _bControlsTouch = !_bControlsTouch;
     }
 
     void updateControls() 
     {
         updateKeyboard();
     
-        if (_bControllsTouch)
+        if (_bControlsTouch)
         {
             // On touch platforms the mouse is checked only when updateTouch returns false, and
             // updateTouch always returns false here.

@@ -9,7 +9,7 @@ public static class Globals
 	public const int TXT_DOWNFALL			= TextConfig._TEXT_BRING;
 	public const int TXT_ESCAPER			= TextConfig._TEXT_ESCAPE;
 	public const int TXT_GOAL_DOWN			= TextConfig._TEXT_DOWNFALL;
-	public const int TXT_GOAL				= TextConfig._TEXT_GOLAS;
+	public const int TXT_GOAL				= TextConfig._TEXT_GOALS;
 	public const int TXT_POINTS				= TextConfig._TEXT_POINTS;
 	public const int TXT_ESCAPING			= TextConfig._TEXT_CATCH;
 	public const int TXT_GOAL_SCORE_MOVES	= TextConfig._TEXT_RULES_MOVE;

@@ -31,7 +31,7 @@ public class HintController : MonoBehaviour
     /// <summary>
     /// Returns the last found sequence, or an empty list when no move exists.
     /// </summary>
-    public ArrayList getHintConmbination()
+    public ArrayList getHintCombination()
     {
         if (isPossibleMove())
             return _alHintSequence;
@@ -62,7 +62,7 @@ public class HintController : MonoBehaviour
         if (isPossibleBombCombination())
             return true;
         //Check possible SPEKTRUM move
-        if (isPoosibleSpectrumMove())
+        if (isPossibleSpectrumMove())
             return true;
 
 
@@ -271,7 +271,7 @@ public class HintController : MonoBehaviour
         return false;
     }
 
-    bool isPoosibleSpectrumMove()
+    bool isPossibleSpectrumMove()
     {
         for (int i = _confGame._iStartValue; i < _confLevel._iTOTAL_COLS; i++)
             for (int j = _confGame._iStartValue; j < _confLevel._iTOTAL_ROWS; j++)

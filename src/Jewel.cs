@@ -367,12 +367,12 @@ public class Jewel: MonoBehaviour
     }
 
     // Used from jewel respawn process
-    private void startFlaoting()
+    private void startFloating()
     {
-        StartCoroutine(WaitForFloaing());
+        StartCoroutine(WaitForFloating());
     }
 
-    IEnumerator WaitForFloaing()
+    IEnumerator WaitForFloating()
     {
         yield return new WaitForSeconds(UnityEngine.Random.Range(0.1f, 1.19f));
         _animFloating.Play();
@@ -702,7 +702,7 @@ public class Jewel: MonoBehaviour
         {
             playAnimation(_animations._Hide);
 
-            _gameController.intDownfalls();
+            _gameController.incDownfalls();
             _eActualState = JewelState.wait;
             _gameController._iTotalMovingJewels--;
             _iBonus = 0;
@@ -720,7 +720,7 @@ public class Jewel: MonoBehaviour
             return;
         }
 
-        updateEcaperCreateAnim();
+        updateEscaperCreateAnim();
     }
 
     // Update the jewel behaviour
@@ -1639,7 +1639,7 @@ public class Jewel: MonoBehaviour
 
     public void setSpectrumBomb(int _ibonus)
     {
-        setSprite(_confGame._sGameObjectSpectrumcBomb);
+        setSprite(_confGame._sGameObjectSpectrumBomb);
         _sprJewel.GetComponent<GlowRotation>().SetScaleX(false);
         _sprJewel.GetComponent<GlowRotation>().SetScaleY(false);
         _sprJewel.GetComponent<GlowRotation>().SetSpeed(0.0f);
@@ -1669,7 +1669,7 @@ public class Jewel: MonoBehaviour
         _iBonus = _ibonus;
     }
 
-    private void updateEcaperCreateAnim()
+    private void updateEscaperCreateAnim()
     {
         if (_eActualState == JewelState.escaperScaleDown)
         {
@@ -2062,7 +2062,7 @@ public class Jewel: MonoBehaviour
     }
 
     // Called for the bonus because this jewel are not in the active board. We jump from the board.
-    public void startDownfallRecevive()
+    public void startDownfallReceive()
     {
         // Already in the jump process? quit
         if (_eActualState == JewelState.downfallTravel)

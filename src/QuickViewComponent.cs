@@ -70,7 +70,7 @@ public class QuickViewComponent : MonoBehaviour
     /// <summary>
     /// Toggles the cell. Only the second argument is used.
     /// </summary>
-    public void Selecet(eType _etype, int _itype)
+    public void Select(eType _etype, int _itype)
     {
         if (_bIamActive)
             Hide();

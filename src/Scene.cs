@@ -88,7 +88,7 @@ public class Scene : MonoBehaviour
 	--Este metodo se llama cuando se muestra esta escena con un tiempo de retraso
 	@param _fDelay	-->	Tiempo de retraso
 	*/
-	public virtual void ShowWithDealey(float _fDelay)
+	public virtual void ShowWithDelay(float _fDelay)
 	{
 		Util.WriteLog(this.GetType().ToString(), "Show()", "class Scene: " + (this.name.Split('.')[1]) + ", method Show must be overrided");
 		Activate();
@@ -110,7 +110,7 @@ public class Scene : MonoBehaviour
 	--Este metodo se llama cuando se esconde esta escena con un tiempo de retraso
 	@param _fDelay	-->	Tiempo de retraso
 	*/
-	public virtual void HideWithDealey(float _fDelay)
+	public virtual void HideWithDelay(float _fDelay)
 	{
 		StartCoroutine(DeactivateWithDelay(_fDelay));
 	}
@@ -251,7 +251,7 @@ public class Scene : MonoBehaviour
 				_component.SetShowDelay(_fShowTime);
 				// The offset is added after the last element too, so the total exceeds the last
 				// end by one offset.
-				_fShowTime += _component.GetShowAnimationLenght() + _fDelayOffset;
+				_fShowTime += _component.GetShowAnimationLength() + _fDelayOffset;
 			}
 		}	
 	}
@@ -275,7 +275,7 @@ public class Scene : MonoBehaviour
 				// Unlike the show loop there is no null check here, so a non-AudioVideoComponent
 				// entry throws.
 				_component.SetHideDelay(_fHideTime);
-				_fHideTime += _component.GetHideAnimationLenght() + _fDelayOffset;
+				_fHideTime += _component.GetHideAnimationLength() + _fDelayOffset;
 			}
 		}
 		else
@@ -284,7 +284,7 @@ public class Scene : MonoBehaviour
 			{
 				AudioVideoComponent _component = _alSceneElements[i] as AudioVideoComponent;
 				_component.SetHideDelay(_fHideTime);
-				_fHideTime += _component.GetHideAnimationLenght() + _fDelayOffset;
+				_fHideTime += _component.GetHideAnimationLength() + _fDelayOffset;
 			}	
 		}
 	}
@@ -326,7 +326,7 @@ public class Scene : MonoBehaviour
 	--Setear el offset del tiempo de entrada de cada elemento de la escena actual
 	@param _fOffset	-->	valor en float
 	*/
-	public void SetElementAnimatnionOffset(float _fOffset)
+	public void SetElementAnimationOffset(float _fOffset)
 	{
 		// Only affects delays computed after this call; call it before AutoSetShowElementsDelay
 		// and AutoSetHideElementsDelay.

@@ -461,7 +461,7 @@ public class SceneGame : Scene
 		return string.Empty + _iScore;
 	}
 	
-	public bool IsEnableControlls()
+	public bool IsEnableControls()
 	{
 		return _bIsEnableControls;
 	}
@@ -524,9 +524,9 @@ public class SceneGame : Scene
 		_animMoves.Play();
 	}
 
-    public void updateBlocksCount(int _iTotalDestoyed)
+    public void updateBlocksCount(int _iTotalDestroyed)
     {
-        _fntBlockBlcks.text = string.Empty + (_iBlocks - _iTotalDestoyed);
+        _fntBlockBlcks.text = string.Empty + (_iBlocks - _iTotalDestroyed);
         playGoalEffect();
     }
     
@@ -827,7 +827,7 @@ public class SceneGame : Scene
 		return _iMoves;
 	}
 	
-	public bool isEnableControlls()
+	public bool isEnableControls()
 	{
 		return _bIsEnableControls;
 	}
@@ -919,7 +919,7 @@ public class SceneGame : Scene
 		switch (_eGameMode)
 		{
 			case eGameMode.time:
-				chcekTime();
+				checkTime();
 				break;
 			
 			case eGameMode.moves:
@@ -940,34 +940,34 @@ public class SceneGame : Scene
 		}
 	}
 	
-	private void chcekTime()
+	private void checkTime()
 	{
 		if (IsTimeUp())
 		{
 			if (_iScore >= _configLevel._iScoreMaximum) {
                 if (_scrGame.happyMomentBombExists()) {
-                    setFinalPropery(3, GameState.happy);
+                    setFinalProperty(3, GameState.happy);
                 } else {
-                    setFinalPropery(3, GameState.win);
+                    setFinalProperty(3, GameState.win);
                 }
 			}
 			else if (_iScore >= _configLevel._iScoreMedium) {
                 if (_scrGame.happyMomentBombExists()) {
-                    setFinalPropery(2, GameState.happy);
+                    setFinalProperty(2, GameState.happy);
                 } else {
-                    setFinalPropery(2, GameState.win);
+                    setFinalProperty(2, GameState.win);
                 }
 			}
 			else if (_iScore >= _configLevel._iScoreMinimum) {
                 if (_scrGame.happyMomentBombExists()) {
-                    setFinalPropery(1, GameState.happy);
+                    setFinalProperty(1, GameState.happy);
                 } else {
-                    setFinalPropery(1, GameState.win);
+                    setFinalProperty(1, GameState.win);
                 }
 			}
 			else
 			{
-				setFinalPropery(0, GameState.lose);
+				setFinalProperty(0, GameState.lose);
 			}
 		}
 	}
@@ -978,27 +978,27 @@ public class SceneGame : Scene
 		{
 			if (_iScore >= _configLevel._iScoreMaximum) {
                 if (_scrGame.happyMomentBombExists()) {
-                    setFinalPropery(3, GameState.happy);
+                    setFinalProperty(3, GameState.happy);
                 } else {
-                    setFinalPropery(3, GameState.win);
+                    setFinalProperty(3, GameState.win);
                 }
 			}
 			else if (_iScore >= _configLevel._iScoreMedium) {
                 if (_scrGame.happyMomentBombExists()) {
-                    setFinalPropery(2, GameState.happy);
+                    setFinalProperty(2, GameState.happy);
                 } else {
-                    setFinalPropery(2, GameState.win);
+                    setFinalProperty(2, GameState.win);
                 }
 			}
 			else if (_iScore >= _configLevel._iScoreMinimum) {
                 if (_scrGame.happyMomentBombExists()) {
-                    setFinalPropery(1, GameState.happy);
+                    setFinalProperty(1, GameState.happy);
                 } else {
-                    setFinalPropery(1, GameState.win);
+                    setFinalProperty(1, GameState.win);
                 }
 			}
 			else {
-				setFinalPropery(0, GameState.lose);
+				setFinalProperty(0, GameState.lose);
 			}
 		}
 	}
@@ -1016,7 +1016,7 @@ public class SceneGame : Scene
             checkEarnedScore();
         }
         else if (_iTotalBlocksState > 0 && _iMoves == 0 && _eGameState != GameState.happy) {
-            setFinalPropery(0, GameState.lose);
+            setFinalProperty(0, GameState.lose);
         }
 	}
 	
@@ -1027,7 +1027,7 @@ public class SceneGame : Scene
             checkEarnedScore();
 		}
         else if (_iDownfalls > 0 && _iMoves <= 0) {
-            setFinalPropery(0, GameState.lose);
+            setFinalProperty(0, GameState.lose);
         }
     }
     
@@ -1038,18 +1038,18 @@ public class SceneGame : Scene
             checkEarnedScore();
 		}
         else if (_iEscapers > 0 && _iMoves == 0) {
-            setFinalPropery(0, GameState.lose);
+            setFinalProperty(0, GameState.lose);
         }
 	}
 
 	public void setGameOver()
     {
-        setFinalPropery(0, GameState.lose);
+        setFinalProperty(0, GameState.lose);
     }
 
 	/// <summary>
 	/// Used by the goal modes. The comparisons here are strict, unlike getEarnedStar and the win
-	/// branch of setFinalPropery, so a score exactly on a threshold earns the lower result. When
+	/// branch of setFinalProperty, so a score exactly on a threshold earns the lower result. When
 	/// moves remain the state is always happy, so the leftover moves can be played out by
 	/// playHappyMoment.
 	/// </summary>
@@ -1058,44 +1058,44 @@ public class SceneGame : Scene
         if (_iScore > _configLevel._iScoreMaximum) {
             if (_iMoves > 0)
             {
-                setFinalPropery(3, GameState.happy);
+                setFinalProperty(3, GameState.happy);
             }
             else if (_scrGame.happyMomentBombExists())
             {
-                setFinalPropery(3, GameState.happy);
+                setFinalProperty(3, GameState.happy);
             }
             else
             {
-                setFinalPropery(3, GameState.win);
+                setFinalProperty(3, GameState.win);
             }
         } else if (_iScore > _configLevel._iScoreMedium) {
             if (_iMoves > 0)
             {
-                setFinalPropery(2, GameState.happy);
+                setFinalProperty(2, GameState.happy);
             }
             else if (_scrGame.happyMomentBombExists())
             {
-                setFinalPropery(2, GameState.happy);
+                setFinalProperty(2, GameState.happy);
             }
             else
             {
-                setFinalPropery(2, GameState.win);
+                setFinalProperty(2, GameState.win);
             }
         } else if (_iScore > _configLevel._iScoreMinimum) {
             if (_iMoves > 0)
             {
-                setFinalPropery(1, GameState.happy);
+                setFinalProperty(1, GameState.happy);
             }
             else if (_scrGame.happyMomentBombExists())
             {
-                setFinalPropery(1, GameState.happy);
+                setFinalProperty(1, GameState.happy);
             }
             else
             {
-                setFinalPropery(1, GameState.win);
+                setFinalProperty(1, GameState.win);
             }
         } else {
-            setFinalPropery(0, GameState.lose);
+            setFinalProperty(0, GameState.lose);
         }
     }
     
@@ -1105,7 +1105,7 @@ public class SceneGame : Scene
     /// count sent to the game-over scene is worked out again from the final score, not taken from
     /// _iStars.
     /// </summary>
-    private void setFinalPropery(int _iStars, GameState _eState)
+    private void setFinalProperty(int _iStars, GameState _eState)
 	{
 		_iEarnedStars = _iStars;
 		_eGameState = _eState;

@@ -4,7 +4,7 @@ using TMPro;
 
 /// <summary>
 /// Results screen shown after a level ends. The caller sets it up with SetGameOverProperties before
-/// Show or ShowWithDealey. The score then counts up over a fixed duration in Update, and the three
+/// Show or ShowWithDelay. The score then counts up over a fixed duration in Update, and the three
 /// stars fill as thresholds are crossed.
 /// </summary>
 public class SceneGameOver : Scene {
@@ -593,8 +593,8 @@ public class SceneGameOver : Scene {
     /// The stars are reset right after the delay coroutine starts. Their first reveal comes no
     /// earlier than the 1.2 second wait.
     /// </summary>
-    override public void ShowWithDealey( float _fDelay ) {
-        base.ShowWithDealey(_fDelay);
+    override public void ShowWithDelay( float _fDelay ) {
+        base.ShowWithDelay(_fDelay);
         StartCoroutine( WaitForDelay() );
         setStarsSprites(_iLevelEarnedScore);
     }

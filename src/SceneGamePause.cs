@@ -114,13 +114,13 @@ public class SceneGamePause : Scene
     /// Starts the mask fade-in together with the delayed show, so the fade begins before the
     /// elements appear.
     /// </summary>
-    public override void ShowWithDealey(float _fDelay)
+    public override void ShowWithDelay(float _fDelay)
     {
         maskShown = true;
         timer = 0;
 
         reloadSoundButtonGraphics();
-        base.ShowWithDealey(_fDelay);
+        base.ShowWithDelay(_fDelay);
     }
 
     public override void Show()

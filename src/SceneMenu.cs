@@ -138,11 +138,11 @@ public class SceneMenu : Scene
         _scrBtnMusic.ChangeButtonMusicSprite(_appController.GetMusicController().IsEnableMusic());
     }
 
-    public override void ShowWithDealey(float _fDelay)
+    public override void ShowWithDelay(float _fDelay)
     {
         reloadSoundButtonGraphics();
 
-        base.ShowWithDealey(_fDelay);
+        base.ShowWithDelay(_fDelay);
     }
 
     public override void Show()

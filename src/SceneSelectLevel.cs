@@ -156,11 +156,11 @@ public class SceneSelectLevel : Scene
 		ShowAllElements();
 	}
 	
-	public override void ShowWithDealey(float _fDelay)
+	public override void ShowWithDelay(float _fDelay)
 	{		
 		reloadContent();
 		
-		base.ShowWithDealey(_fDelay);
+		base.ShowWithDelay(_fDelay);
 	}
 	
 	public override void Hide() {

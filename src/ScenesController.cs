@@ -492,7 +492,7 @@ public class ScenesController : MonoBehaviour
                 else if(_scrOldScene == _scrSceneLuckyWheel)
                 {
                     timeToSet = _scrOldScene.GetHideTime() + 0.5f;
-					_scrOldScene.HideWithDealey(timeToSet);
+					_scrOldScene.HideWithDelay(timeToSet);
 				}
 				else
 				{
@@ -521,7 +521,7 @@ public class ScenesController : MonoBehaviour
 
                 if (_scrSceneActual == _scrSceneMenu)
                 {
-					_scrSceneActual.ShowWithDealey(timeToSet);
+					_scrSceneActual.ShowWithDelay(timeToSet);
 					StartCoroutine(_appController.PauseInput(timeToSet + _scrSceneActual.GetShowTime()));
 				}
 				
@@ -529,11 +529,11 @@ public class ScenesController : MonoBehaviour
                 {
                     if (_scrSceneActual == _scrSceneGameOver)
                     {
-                        _scrSceneActual.ShowWithDealey(timeToSet);
+                        _scrSceneActual.ShowWithDelay(timeToSet);
                     }
                     else
                     {
-                        _scrSceneActual.ShowWithDealey(timeToSet);
+                        _scrSceneActual.ShowWithDelay(timeToSet);
                     }
                     if (_scrSceneActual == _scrSceneLuckyWheel && _scrOldScene == _scrSceneMenu)
                     {
@@ -549,13 +549,13 @@ public class ScenesController : MonoBehaviour
 			{
                 if (_scrSceneActual == _scrSceneMenu)
                 {
-                    _scrSceneActual.ShowWithDealey(timeToSet);
+                    _scrSceneActual.ShowWithDelay(timeToSet);
                     menuShown = true;
                 }
                 else if (_scrSceneActual == _scrSceneLuckyWheel)
                 {
                     StartCoroutine(_appController.GetSceneController().GetLuckyWheelScene().PlayEnterAudio(0f));
-					_scrSceneActual.ShowWithDealey(timeToSet + 0.5f);
+					_scrSceneActual.ShowWithDelay(timeToSet + 0.5f);
                 }
                 else
                 {
@@ -570,7 +570,7 @@ public class ScenesController : MonoBehaviour
 		}
 	}
 
-	private void setPrewiousScene()
+	private void setPreviousScene()
 	{
 		if(_eActualScene == eScenes._eSceneGameOver)
 		{
@@ -579,8 +579,8 @@ public class ScenesController : MonoBehaviour
 
 		if( _bSceneGame )
 		{
-			Scene _scrPrewious = getScene( _scrSceneActual.GetScene()  );
-			SetActualScene( _scrPrewious == _scrSceneGamePause ? eScenes._eSceneGamePause : _scrSceneActual.GetParentScene(), _scrPrewious, _scrSceneActual );
+			Scene _scrPrevious = getScene( _scrSceneActual.GetScene()  );
+			SetActualScene( _scrPrevious == _scrSceneGamePause ? eScenes._eSceneGamePause : _scrSceneActual.GetParentScene(), _scrPrevious, _scrSceneActual );
 		}
 		else
 		{
@@ -656,9 +656,9 @@ public class ScenesController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Calls the prewious scene.
+	/// Calls the previous scene.
 	/// </summary>
-	public void CallPrewiousScene()
+	public void CallPreviousScene()
 	{
 		if( _eActualScene == eScenes._eSceneMenu)
 		{
@@ -673,7 +673,7 @@ public class ScenesController : MonoBehaviour
 		}
 		else
 		{
-			setPrewiousScene();
+			setPreviousScene();
 		}
 	}
 

@@ -51,7 +51,7 @@ public class TextConfig : MonoBehaviour {
 	public const int _TEXT_BRING					= 18;
 	public const int _TEXT_ESCAPE					= 19;
 	public const int _TEXT_DOWNFALL					= 20;
-	public const int _TEXT_GOLAS					= 21;
+	public const int _TEXT_GOALS					= 21;
 	public const int _TEXT_POINTS					= 22;
 	public const int _TEXT_CATCH					= 23;
 	public const int _TEXT_RULES_MOVE				= 24;
@@ -187,7 +187,7 @@ public class TextConfig : MonoBehaviour {
 			_sAllTexts[i, _TEXT_CATCH] 					= _configTexts._sCatch[i];
 			_sAllTexts[i, _TEXT_ESCAPE] 				= _configTexts._sEscape[i];
 			_sAllTexts[i, _TEXT_DOWNFALL] 				= _configTexts._sDownfall[i];
-			_sAllTexts[i, _TEXT_GOLAS] 					= _configTexts._sGoals[i];
+			_sAllTexts[i, _TEXT_GOALS] 					= _configTexts._sGoals[i];
 			_sAllTexts[i, _TEXT_RULES] 					= _configTexts._sRules[i];
 			_sAllTexts[i, _TEXT_RULES_MOVE] 			= _configTexts._sRulesMoves[i];
 			_sAllTexts[i, _TEXT_RULES_TIME] 			= _configTexts._sRulesTime[i];

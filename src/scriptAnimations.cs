@@ -12,7 +12,7 @@ public class scriptAnimations : MonoBehaviour {
 		_eStop,
 	}
 	/// <summary>
-	/// Starts at _eInit, so IsPlaying and IsStoped are both false until Play or Stop.
+	/// Starts at _eInit, so IsPlaying and IsStopped are both false until Play or Stop.
 	/// </summary>
 	private eAnimationState _eActualState;
 
@@ -42,7 +42,7 @@ public class scriptAnimations : MonoBehaviour {
 	{
 		return _eActualState == eAnimationState._ePlaying;
 	}
-	public bool IsStoped()
+	public bool IsStopped()
 	{
 		return _eActualState == eAnimationState._eStop;
 	}
