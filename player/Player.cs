@@ -308,7 +308,7 @@ public class Player
 	private void awaitInput()
 	{
 		ButtonsController _buttons = _appController.GetButtonController();
-		for (int i = 0; i < 60 && _buttons.IsEnableInput(); i++) Frames(1);
+		for (int i = 0; i < 60 && _buttons.IsInputBlocked(); i++) Frames(1);
 	}
 
 	// Calls a method by name on the object's components, as SendMessage does; parameterless

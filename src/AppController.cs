@@ -195,7 +195,7 @@ public class AppController : MonoBehaviour {
         _bEnableInput = false;
         yield return new WaitForSeconds(_fDelay);
 		_bEnableInput = true;
-		_scrControllerButtons.SetEnableInput(false);
+		_scrControllerButtons.SetInputBlocked(false);
     }
 
     public bool IsEnableMusic() {

@@ -4,7 +4,7 @@ using UnityEngine;
 public class ButtonsController : MonoBehaviour {
 
 	private AppController _appController;
-	private bool _bEnableInput;
+	private bool _bInputBlocked;
 
 	/*************************************************
 	 * PUBLIC
@@ -17,8 +17,8 @@ public class ButtonsController : MonoBehaviour {
 		_appController = _AppController;
 	}
 
-	public void SetEnableInput(bool _bEnable) {
-		_bEnableInput = _bEnable;
+	public void SetInputBlocked(bool _bBlocked) {
+		_bInputBlocked = _bBlocked;
 	}
 
 	/// <summary>
@@ -26,7 +26,7 @@ public class ButtonsController : MonoBehaviour {
 	/// the wheel with a spin pending, and while the menu animation plays. Otherwise it returns the
 	/// stored flag.
 	/// </summary>
-	public bool IsEnableInput() {
+	public bool IsInputBlocked() {
 		
 		if (_appController.GetSceneController().GetActualScene() == eScenes._eSceneGameOver) {
 			if (PlayerPrefs.GetInt("firstLuckyWheel", 0) == 1 || PlayerPrefs.GetInt("luckyWheel", 0) == 1) {
@@ -38,12 +38,12 @@ public class ButtonsController : MonoBehaviour {
 			return true;
 		}
 
-		return _bEnableInput;
+		return _bInputBlocked;
 	}
 
 	//!!BUTTON CONTROLLER!!
 	public void ButtonPressed(tk2dUIItem _item){
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		Button btn = _item.gameObject.GetComponent<Button>();
 		// A missing Button is only logged. The next line still dereferences it.
@@ -60,7 +60,7 @@ public class ButtonsController : MonoBehaviour {
 	}
 
 	public void ButtonReleased(tk2dUIItem _item){
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		Button btn = _item.gameObject.GetComponent<Button>();
 		if(btn == null) Util.WriteLog(this.GetType().ToString(), "#ButtonPressed", "Missing button script");
@@ -74,7 +74,7 @@ public class ButtonsController : MonoBehaviour {
 	}
 
 	public void ButtonClicked(tk2dUIItem _item){
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		Button btn = _item.gameObject.GetComponent<Button>();
 		if(btn == null) Util.WriteLog(this.GetType().ToString(), "#ButtonPressed", "Missing button script");
@@ -85,38 +85,38 @@ public class ButtonsController : MonoBehaviour {
 	/// Checked from AppController.Update every frame, so Escape is caught via GetKeyDown.
 	/// </summary>
 	public void HardwareBackButton(){
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		if(Input.GetKeyDown(KeyCode.Escape))
 			_appController.GetSceneController().CallPreviousScene();
 	}
 
 	public void BackButton(){
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetSceneController().CallPreviousScene();
 	}
 
 	public void ButtonPlayMenu(tk2dUIItem _item){
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetSceneController().SetSceneSelectLevels();
 	}
 
 	public void ButtonAboutMenu(tk2dUIItem _item){
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetSceneController().SetSceneAbout();
 	}
 
 	public void ButtonInstMenu(tk2dUIItem _item) {
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetSceneController().SetSceneInstruction();
 	}
 
 	public void ButtonSwitchMusic(tk2dUIItem _item) {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 
 		_item.GetComponent<ButtonFuncion>().ChangeButtonMusicSprite(_appController.GetMusicController().SwitchMusic());
 	}
@@ -126,7 +126,7 @@ public class ButtonsController : MonoBehaviour {
 	/// before the game scene loads.
 	/// </summary>
 	public void ButtonSelectLevel (tk2dUIItem _item) {
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		if (!_item.GetComponent<ButtonLevel>().IsUnlocked()) return;
 
@@ -140,27 +140,27 @@ public class ButtonsController : MonoBehaviour {
 	}
 
 	public void ButtonPlaySelectedLevel(tk2dUIItem _item) {
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetMusicController().PlayGame();
 		_appController.GetSceneController().SetSceneGame(TmpData._sLevelPath, false);
 	}
 
 	public void ButtonHideLevelGoals () {
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetSceneController().HideSceneLevelGoals();
 	}
 
 	public void ButtonPauseRestart() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 
 		_appController.GetSceneController().GetGamePauseScene().SetRestart(true);
 		_appController.GetSceneController().GetGamePauseScene().ShowConfirmationWindow();
 	}
 
 	public void ButtonPauseSelectLevel() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 
 		_appController.GetSceneController().GetGamePauseScene().SetRestart(false);
 		_appController.GetSceneController().GetGamePauseScene().ShowConfirmationWindow();
@@ -171,7 +171,7 @@ public class ButtonsController : MonoBehaviour {
 	/// switches to menu music and then shows home.
 	/// </summary>
 	public void ButtonPauseConfirmYes() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 
 		if (_appController.GetSceneController().GetGamePauseScene().IsRestart()) {
 			_appController.GetSceneController()._scenes._goSceneGame.SetActive(true);
@@ -185,13 +185,13 @@ public class ButtonsController : MonoBehaviour {
 	}
 
 	public void ButtonPauseConfirmNo() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 
 		_appController.GetSceneController().GetGamePauseScene().HideConfirmationWindow();
 	}
 
 	public void ButtonsInstPause() {
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetSceneController().SetSceneInstruction();
 	}
@@ -201,7 +201,7 @@ public class ButtonsController : MonoBehaviour {
 	/// current level instead.
 	/// </summary>
 	public void ButtonNextOrRestart() {
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		_appController.GetMusicController().PlayGame();
 		if(_appController.GetSceneController().IsLevelWin()) {
@@ -222,7 +222,7 @@ public class ButtonsController : MonoBehaviour {
 	}
 
 	public void ButtonHomeOrRestart() {
-		if(IsEnableInput()) return;
+		if(IsInputBlocked()) return;
 
 		if(_appController.GetSceneController().IsLevelWin()) {
 			_appController.GetMusicController().PlayGame();
@@ -236,23 +236,23 @@ public class ButtonsController : MonoBehaviour {
 	}
 
 	public void ButtonQuitGame() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 
 		_appController.QuitApplication();
 	}
 
 	public void ButtonShowQuit() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 		_appController.GetSceneController().GetMenuScene().ShowQuit();
 	}
 
 	public void ButtonHideQuit() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 		_appController.GetSceneController().GetMenuScene().HideQuit();
 	}
 
 	/// <summary>
-	/// Not guarded by IsEnableInput, so it responds even while other input is blocked. The same
+	/// Not guarded by IsInputBlocked, so it responds even while other input is blocked. The same
 	/// holds for the wheel, bonus and rate handlers below.
 	/// </summary>
 	public void ButtonHideReward() {
@@ -279,7 +279,7 @@ public class ButtonsController : MonoBehaviour {
 	/// Opens the wheel only when a spin is pending after the first spin has been done.
 	/// </summary>
 	public void BtnLuckyWheel() {
-		if (IsEnableInput()) return;
+		if (IsInputBlocked()) return;
 
 		if (PlayerPrefs.GetInt("luckyWheel", 0) == 1 && PlayerPrefs.GetInt("firstLuckyWheel", 0) == 2) _appController.GetSceneController().SetSceneLuckyWheel();
 	}

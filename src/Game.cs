@@ -1305,7 +1305,7 @@ public class Game : MonoBehaviour
 			_iTotalJewelBlocked = 0;
 		}
 
-		if (_iTotalJewelWaitingToRespawn - _iTotalJewelBlocked <= 0 || _iTotalMovingJewels > 0 || !isExplosionsInProgress())
+		if (_iTotalJewelWaitingToRespawn - _iTotalJewelBlocked <= 0 || _iTotalMovingJewels > 0 || !isRefillAllowed())
 		{
 			_bWrap = false;
 			_iQuietFrames = 0;
@@ -1905,7 +1905,7 @@ public class Game : MonoBehaviour
 	}
 
 	// Refill allowed
-	public bool isExplosionsInProgress()
+	public bool isRefillAllowed()
 	{
 		return _iTotalRunningExplosion == 0 && EnableFall();
 	}

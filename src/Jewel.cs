@@ -381,7 +381,7 @@ public class Jewel: MonoBehaviour
     // Jewel respawn action
     public void respawnJewel()
     {
-        if ( !_gameController.isExplosionsInProgress() )
+        if ( !_gameController.isRefillAllowed() )
         {
             return;
         }

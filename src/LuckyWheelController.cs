@@ -115,11 +115,11 @@ public class LuckyWheelController : MonoBehaviour
 
         if (PlayerPrefs.GetInt("firstLuckyWheel", 0) == 2 && PlayerPrefs.GetInt("luckyWheel", 0) == 2)
         {
-            System.DateTime utcnow = System.DateTime.Now;
+            System.DateTime now = System.DateTime.Now;
             System.DateTime epoche = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
             // Seconds since 1970 are taken from local time against a UTC epoch, so the value is
             // offset by the device's time zone.
-            int UnixTime = (int)(utcnow - epoche).TotalSeconds;
+            int UnixTime = (int)(now - epoche).TotalSeconds;
 
             if (PlayerPrefs.GetInt("DailyTimer", 0) < UnixTime)
             {
@@ -128,9 +128,9 @@ public class LuckyWheelController : MonoBehaviour
                 UnixTime += 21600;
                 PlayerPrefs.SetInt("DailyTimer", UnixTime);
                 PlayerPrefs.SetInt("luckyWheel", 0);
-                string s = _scrLuckyWheel._appController.GetConfigTexts().getString(30);
-                string s2 = _scrLuckyWheel._appController.GetConfigTexts().getString(32);
-                LocalNotification.SendNotification(1, 21600, s, s2, new Color32(0xff, 0x44, 0x44, 255), true, true, true, "", LocalNotification.NotificationExecuteMode.ExactAndAllowWhileIdle);
+                string _sTitle = _scrLuckyWheel._appController.GetConfigTexts().getString(30);
+                string _sMessage = _scrLuckyWheel._appController.GetConfigTexts().getString(32);
+                LocalNotification.SendNotification(1, 21600, _sTitle, _sMessage, new Color32(0xff, 0x44, 0x44, 255), true, true, true, "", LocalNotification.NotificationExecuteMode.ExactAndAllowWhileIdle);
             }
         }
     }

@@ -138,20 +138,20 @@ public class MessageController : MonoBehaviour
         
         iTween.ValueTo(gameObject, _hashtableParamsRotation);
 
-        Hashtable _hashtableParamsScale = null;
-        _hashtableParamsScale = new Hashtable();
-        _hashtableParamsScale.Add("amount", new Vector3(0.0f,7.0f,-10.0f));
-        _hashtableParamsScale.Add("delay", 0.6f);
+        Hashtable _hashtableParamsMove = null;
+        _hashtableParamsMove = new Hashtable();
+        _hashtableParamsMove.Add("amount", new Vector3(0.0f,7.0f,-10.0f));
+        _hashtableParamsMove.Add("delay", 0.6f);
         // No-more-moves rises and fades in 1.3 s instead of 2.0 s; both start after the 0.6 s
         // delay.
         if (_iType == M_NO_MORE_MOVES)
-            _hashtableParamsScale.Add("time", 1.3f);
+            _hashtableParamsMove.Add("time", 1.3f);
         else
-            _hashtableParamsScale.Add("time", 2.0f);
-        _hashtableParamsScale.Add("easetype", iTween.EaseType.easeOutSine);
-        _hashtableParamsScale.Add("looptype", iTween.LoopType.none);
+            _hashtableParamsMove.Add("time", 2.0f);
+        _hashtableParamsMove.Add("easetype", iTween.EaseType.easeOutSine);
+        _hashtableParamsMove.Add("looptype", iTween.LoopType.none);
         
-        iTween.MoveBy(gameObject, _hashtableParamsScale);
+        iTween.MoveBy(gameObject, _hashtableParamsMove);
 
         Hashtable _hashtableParamsAlpha = null;
         _hashtableParamsAlpha = new Hashtable();

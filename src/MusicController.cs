@@ -29,7 +29,7 @@ public class MusicController : MonoBehaviour{
 	private Volume 				_eVolumeState;
 	private float 				_fActVol;
 
-	private float 				_fDefaultVal = 0.75f;
+	private float 				_fVolume = 0.75f;
 	public MusicSources			_musicSources;
 
 	private bool 				_bToResult = false;
@@ -67,10 +67,10 @@ public class MusicController : MonoBehaviour{
 
 		if( _eVolumeState == Volume._eVolumeDown )
 		{
-			_fDefaultVal -= 0.0125f;
-			_audioSource.volume = _fDefaultVal;
+			_fVolume -= 0.0125f;
+			_audioSource.volume = _fVolume;
 
-			if( _fDefaultVal < 0.25f )
+			if( _fVolume < 0.25f )
 			{
 				_eVolumeState = Volume._eVolumeUp;
 
@@ -79,14 +79,14 @@ public class MusicController : MonoBehaviour{
 		}
 		else
 		{
-			_fDefaultVal += 0.0125f;
-			_audioSource.volume = _fDefaultVal;
+			_fVolume += 0.0125f;
+			_audioSource.volume = _fVolume;
 
-			if( _fDefaultVal >= 0.75f )
+			if( _fVolume >= 0.75f )
 			{
 				_bFromMenuToGame = false;
-				_fDefaultVal = 0.75f;
-				_audioSource.volume = _fDefaultVal;
+				_fVolume = 0.75f;
+				_audioSource.volume = _fVolume;
 			}
 		}
 
@@ -99,10 +99,10 @@ public class MusicController : MonoBehaviour{
 
 		if( _eVolumeState == Volume._eVolumeDown )
 		{
-			_fDefaultVal -= 0.0125f;
-			_audioSource.volume = _fDefaultVal;
+			_fVolume -= 0.0125f;
+			_audioSource.volume = _fVolume;
 
-			if( _fDefaultVal < 0.25f )
+			if( _fVolume < 0.25f )
 			{
 				_eVolumeState = Volume._eVolumeUp;
 
@@ -111,14 +111,14 @@ public class MusicController : MonoBehaviour{
 		}
 		else
 		{
-			_fDefaultVal += 0.0125f;
-			_audioSource.volume = _fDefaultVal;
+			_fVolume += 0.0125f;
+			_audioSource.volume = _fVolume;
 
-			if( _fDefaultVal >= 0.75f )
+			if( _fVolume >= 0.75f )
 			{
 				_bFromGameToMenu = false;
-				_fDefaultVal = 0.75f;
-				_audioSource.volume = _fDefaultVal;
+				_fVolume = 0.75f;
+				_audioSource.volume = _fVolume;
 			}
 		}
 	}
@@ -130,14 +130,14 @@ public class MusicController : MonoBehaviour{
 
 		if( _eVolumeState == Volume._eVolumeDown )
 			{
-				_fDefaultVal -= 0.0125f;
-				_audioSource.volume = _fDefaultVal;
+				_fVolume -= 0.0125f;
+				_audioSource.volume = _fVolume;
 
-				if( _fDefaultVal < 0.25f )
+				if( _fVolume < 0.25f )
 				{
 					_eVolumeState = Volume._eVolumeUp;
-					_fDefaultVal = 0.25f;
-					_audioSource.volume = _fDefaultVal;
+					_fVolume = 0.25f;
+					_audioSource.volume = _fVolume;
 
 					_bToResult = false;
 				}

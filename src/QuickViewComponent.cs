@@ -29,7 +29,7 @@ public class QuickViewComponent : MonoBehaviour
     private tk2dSprite _tk2dSprIce;
     private BoxCollider _collider;
     private MeshRenderer _meshTileRenderer;
-    private MeshRenderer _meshFishRenderer;
+    private MeshRenderer _meshJewelRenderer;
     private MeshRenderer _meshBlockRenderer;
     private MeshRenderer _meshRope1Renderer, _meshRope2Renderer;
     private MeshRenderer _meshWhirpoolRenderer, _meshWhirpool2Renderer;
@@ -58,7 +58,7 @@ public class QuickViewComponent : MonoBehaviour
         _tk2dSprWhirpool2 = _components._goSprWhirpool2.GetComponent<tk2dSprite>();
         _tk2dSprIce = _components._goSprIce.GetComponent<tk2dSprite>();
         _meshTileRenderer = _components._goSprTile.GetComponent<MeshRenderer>();
-        _meshFishRenderer = _components._goSprJewel.GetComponent<MeshRenderer>();
+        _meshJewelRenderer = _components._goSprJewel.GetComponent<MeshRenderer>();
         _meshBlockRenderer = _components._goSprBlock.GetComponent<MeshRenderer>();
         _meshRope1Renderer = _components._goSprRope1.GetComponent<MeshRenderer>();
         _meshRope2Renderer = _components._goSprRope2.GetComponent<MeshRenderer>();
@@ -165,7 +165,7 @@ public class QuickViewComponent : MonoBehaviour
         else
             _tk2dSprJewel.SetSprite("SPR_characters/" + Random.Range(0, _iColors));
 
-        _meshFishRenderer.enabled = true;
+        _meshJewelRenderer.enabled = true;
     }
     /// <summary>
     /// Ice type n uses frame n-1. Other values keep the old sprite.
@@ -263,7 +263,7 @@ public class QuickViewComponent : MonoBehaviour
 
         GetRenderer().enabled = false;
         _meshBlockRenderer.enabled = false;
-        _meshFishRenderer.enabled = false;
+        _meshJewelRenderer.enabled = false;
         _meshIceRender.enabled = false;
         _meshRope1Renderer.enabled = false;
         _meshRope2Renderer.enabled = false;

@@ -165,15 +165,15 @@ public class ReshuffleController : MonoBehaviour
         
         iTween.ValueTo(_goMessage, _hashtableParamsRotation);
 
-        Hashtable _hashtableParamsScale = null;
-        _hashtableParamsScale = new Hashtable();
-        _hashtableParamsScale.Add("amount", new Vector3(0.0f,7.0f,0.0f));
-        _hashtableParamsScale.Add("delay", 0.6f);
-        _hashtableParamsScale.Add("time", 1.0f);
-        _hashtableParamsScale.Add("easetype", iTween.EaseType.easeOutSine);
-        _hashtableParamsScale.Add("looptype", iTween.LoopType.none);
+        Hashtable _hashtableParamsMove = null;
+        _hashtableParamsMove = new Hashtable();
+        _hashtableParamsMove.Add("amount", new Vector3(0.0f,7.0f,0.0f));
+        _hashtableParamsMove.Add("delay", 0.6f);
+        _hashtableParamsMove.Add("time", 1.0f);
+        _hashtableParamsMove.Add("easetype", iTween.EaseType.easeOutSine);
+        _hashtableParamsMove.Add("looptype", iTween.LoopType.none);
         
-        iTween.MoveBy(_goMessage, _hashtableParamsScale);
+        iTween.MoveBy(_goMessage, _hashtableParamsMove);
 
         Hashtable _hashtableParamsAlpha = null;
         _hashtableParamsAlpha = new Hashtable();
@@ -306,24 +306,24 @@ public class ReshuffleController : MonoBehaviour
     /// </summary>
     private void setNewPosition(int _iIdx ,int _iIdy)
     {
-        int _oldId_x = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_COLS);
-        int _oldId_y = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_ROWS);
+        int _iNewX = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_COLS);
+        int _iNewY = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_ROWS);
 
-        while (_iMap[_oldId_x, _oldId_y] == 1 || !_game.isPossibleToReshuffle(_oldId_x, _oldId_y) || _game.isSpecialObjectToReshuffle(_oldId_x, _oldId_y))
+        while (_iMap[_iNewX, _iNewY] == 1 || !_game.isPossibleToReshuffle(_iNewX, _iNewY) || _game.isSpecialObjectToReshuffle(_iNewX, _iNewY))
         {
-            _oldId_x = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_COLS);
-            _oldId_y = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_ROWS);
+            _iNewX = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_COLS);
+            _iNewY = UnityEngine.Random.Range (_confGame._iStartValue, _conflevel._iTOTAL_ROWS);
         }
 
-        _iMap[_oldId_x, _oldId_y] = 1;
+        _iMap[_iNewX, _iNewY] = 1;
 
         // Each jewel first flies to _goTarget, the chest, keeping its own z, and then goes on to
         // its claimed cell.
-        if (_game.getAllJewels()[_iIdx, _iIdy] != null && _game.getAllJewels()[_oldId_x, _oldId_y] != null)
+        if (_game.getAllJewels()[_iIdx, _iIdy] != null && _game.getAllJewels()[_iNewX, _iNewY] != null)
         {
             _game.getAllJewels()[_iIdx, _iIdy].reshuffleProperty (new Vector3 (_goTarget.transform.position.x, _goTarget.transform.position.y, _game.getAllJewels()[_iIdx, _iIdy].transform.position.z), 
-                                                                      _game.GetTargetPosition(_oldId_x, _oldId_y));
-            _game.getAllJewels()[_iIdx, _iIdy].startReshuffle(_oldId_x, _oldId_y);
+                                                                      _game.GetTargetPosition(_iNewX, _iNewY));
+            _game.getAllJewels()[_iIdx, _iIdy].startReshuffle(_iNewX, _iNewY);
         }
     }
 

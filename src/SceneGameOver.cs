@@ -80,7 +80,7 @@ public class SceneGameOver : Scene {
     bool bWaitForLuckyWheel;
     bool bestScoreLoaded;
     bool showReward;
-    int _iLevelEarnedScore;
+    int _iLevelEarnedStars;
     int _iScore;
     int _iScoreBest;
     int _iStarsShown;
@@ -219,7 +219,6 @@ public class SceneGameOver : Scene {
 
     /// <summary>
     /// The level config is reloaded on every call because setScoreText reads its score thresholds.
-    /// _iEarnedStars is stored in _iLevelEarnedScore despite the name.
     /// </summary>
     public void SetGameOverProperties( eGameMode _mode, bool _bWin, int _iEarnedScore, int _iEarnedStars, int movesCounter, int scoreBeforeHappy ) {
         _configLevel = _appController.GetConfigManager().loadLevelWithPath(TmpData._sLevelPath,false);
@@ -236,7 +235,7 @@ public class SceneGameOver : Scene {
             if (_iScoreBest==1) _iScoreBest=0;
             bestScoreLoaded = true;
         }
-        _iLevelEarnedScore = _iEarnedStars;
+        _iLevelEarnedStars = _iEarnedStars;
         // The reward goes only to the first three-star finish. The stars stored before this call
         // decide it, so the check must run before SaveLevelScore.
         if (_iEarnedStars == 3 && Data.LoadLevelEarnedStars(TmpData._iLevelId) != 3){
@@ -596,7 +595,7 @@ public class SceneGameOver : Scene {
     override public void ShowWithDelay( float _fDelay ) {
         base.ShowWithDelay(_fDelay);
         StartCoroutine( WaitForDelay() );
-        setStarsSprites(_iLevelEarnedScore);
+        setStarsSprites(_iLevelEarnedStars);
     }
 
     public void PlayAudio( AudioClip _clip ) {
@@ -610,7 +609,7 @@ public class SceneGameOver : Scene {
         base.Show();
         ShowAllElements();
         StartCoroutine( WaitForDelay() );
-        setStarsSprites(_iLevelEarnedScore);
+        setStarsSprites(_iLevelEarnedStars);
     }
 
     override public void Hide() {

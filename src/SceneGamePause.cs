@@ -223,7 +223,7 @@ public class SceneGamePause : Scene
     /// <summary>
     /// Sets the mask direction and restarts the fade from the current colour.
     /// </summary>
-    public void IsMaskShown(bool isShown) {
+    public void SetMaskShown(bool isShown) {
         maskShown = isShown;
         timer = 0;
     }

@@ -441,7 +441,7 @@ public class ScenesController : MonoBehaviour
 	{
 		_oldScene = _scrOldScene;
 
-		_appController.GetButtonController().SetEnableInput( true );
+		_appController.GetButtonController().SetInputBlocked( true );
 		float timeToSet = 0f;
 
         if (_scrOldScene != null && _eScene == eScenes._eSceneGamePause && _scrOldScene.name.Equals("2.SceneGame"))
@@ -462,14 +462,14 @@ public class ScenesController : MonoBehaviour
             if (_scrOldScene != null)
             {
                 timeToSet = _scrOldScene.GetHideTime();
-                _appController.GetSceneController()._scrSceneGamePause.IsMaskShown(false);
+                _appController.GetSceneController()._scrSceneGamePause.SetMaskShown(false);
                 StartCoroutine(_scrOldScene.HideWithDelay(0.2f, _scrSceneGame));
             }
 
             _scrSceneActual = _scrNewScene;
 
 
-            _appController.GetButtonController().SetEnableInput(false);
+            _appController.GetButtonController().SetInputBlocked(false);
 
         }
 		else
