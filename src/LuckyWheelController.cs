@@ -128,8 +128,8 @@ public class LuckyWheelController : MonoBehaviour
                 UnixTime += 21600;
                 PlayerPrefs.SetInt("DailyTimer", UnixTime);
                 PlayerPrefs.SetInt("luckyWheel", 0);
-                string _sTitle = _scrLuckyWheel._appController.GetConfigTexts().getString(30);
-                string _sMessage = _scrLuckyWheel._appController.GetConfigTexts().getString(32);
+                string _sTitle = _scrLuckyWheel._appController.GetConfigTexts().getString(TextConfig._TEXT_LUCKY_WHEEL);
+                string _sMessage = _scrLuckyWheel._appController.GetConfigTexts().getString(TextConfig._TEXT_NOTIFICATION);
                 LocalNotification.SendNotification(1, 21600, _sTitle, _sMessage, new Color32(0xff, 0x44, 0x44, 255), true, true, true, "", LocalNotification.NotificationExecuteMode.ExactAndAllowWhileIdle);
             }
         }

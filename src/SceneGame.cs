@@ -225,7 +225,7 @@ public class SceneGame : Scene
 		_components._goStar1.transform.Translate(5.95f * ((float)_configLevel._iScoreMinimum / (float)_configLevel._iScoreMaximum), 0, 0);
 		_components._goStar2.transform.Translate(5.95f * ((float)_configLevel._iScoreMedium / (float)_configLevel._iScoreMaximum), 0, 0);
 		
-		_fntLevel.text = _appController.GetConfigTexts().getString(5) + " " + TmpData._iLevelId;
+		_fntLevel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_LEVEL) + " " + TmpData._iLevelId;
 		
 		_bIsEnableControls              = true;
 		isInited                        = true;
@@ -744,7 +744,7 @@ public class SceneGame : Scene
 			_eGameMode = eGameMode.downfall;
 			_iMoves = _configLevel._iMoves;
 			_iDownfalls = _configLevel._iDownfallCount;
-			_components._goModeLblDownfallMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(49);
+			_components._goModeLblDownfallMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(TextConfig._TEXT_MOVES);
 			_fntDownfallMoves.text = string.Empty + _iMoves;
 			_fntDownfallDfs.text = string.Empty + _configLevel._iDownfallCount;
 			// Integer division, so the step rounds down: 22 moves and 4 items give a step of 5. A
@@ -776,7 +776,7 @@ public class SceneGame : Scene
 			_eGameMode = eGameMode.escape;
 			_iMoves = _configLevel._iMoves;
 			_iEscapers = _configLevel._iEscaperCount;
-			_components._goModeLblEscapelMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(49);
+			_components._goModeLblEscapelMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(TextConfig._TEXT_MOVES);
 			_fntEscapeEscprsMoves.text = string.Empty + _iMoves;
 			_fntEscapeEscprs.text = string.Empty + _configLevel._iEscaperCount;
 			
@@ -794,7 +794,7 @@ public class SceneGame : Scene
 			_eGameMode = eGameMode.block;
 			_iMoves = _configLevel._iMoves;
 			_iBlocks = _configLevel._iBlocksCount;
-			_components._goModeLblBlocksMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(49);
+			_components._goModeLblBlocksMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(TextConfig._TEXT_MOVES);
 			_fntBlockMoves.text = string.Empty + _iMoves;
 			_fntBlockBlcks.text = string.Empty + _configLevel._iBlocksCount;
 
@@ -811,7 +811,7 @@ public class SceneGame : Scene
 			
 			_eGameMode = eGameMode.moves;
 			_iMoves = _configLevel._iMoves;
-			_components._goModeLblMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(49);
+			_components._goModeLblMoves.transform.GetChild(0).GetComponent<TextMeshPro>().text = _appController.GetConfigTexts().getString(TextConfig._TEXT_MOVES);
 			_fntMoves.text = string.Empty + _iMoves;
 			
 			_animMoves = _components._goModeLblMoves.GetComponent<Animation>();

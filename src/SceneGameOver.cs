@@ -120,10 +120,10 @@ public class SceneGameOver : Scene {
         initVars();
         initComponents();
         initscripts();
-        _txtRewardTopLabel.text = _appController.GetConfigTexts().getString(46);
-        _fntStoreHeader.text = _appController.GetConfigTexts().getString(55);
-        _fntStoreText.text = _appController.GetConfigTexts().getString(56);
-        _fntStoreThanks.text = _appController.GetConfigTexts().getString(57);
+        _txtRewardTopLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_REWARD);
+        _fntStoreHeader.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_STORE_HEADER);
+        _fntStoreText.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_STORE_TEXT);
+        _fntStoreThanks.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_STORE_THANKS);
     }
 
     void initVars() {
@@ -264,15 +264,15 @@ public class SceneGameOver : Scene {
             }
         }
 
-        _fntLevel.text = _appController.GetConfigTexts().getString(5) + " " + TmpData._iLevelId;
+        _fntLevel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_LEVEL) + " " + TmpData._iLevelId;
 
         if (IsWinLevel()) {
-            _fntTitle.text = _appController.GetConfigTexts().getString(12);
+            _fntTitle.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_WIN);
             _tk2dSprLabel.SetSprite("dialog_stuha_win-lose/0");
             _fntScore.color = new Color32(62,154,29,255);
             _fntBestScore.color = new Color32(84,186,26,255);
         } else {
-            _fntTitle.text = _appController.GetConfigTexts().getString(13);
+            _fntTitle.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_LOSE);
             _tk2dSprLabel.SetSprite("dialog_stuha_win-lose/1");
             _fntScore.color = new Color32(175,14,24,255);
             _fntBestScore.color = new Color32(113,5,28,255);
@@ -284,12 +284,12 @@ public class SceneGameOver : Scene {
         _tk2dSprStar2Clipped.ClipRect = new Rect(0,0,1,0);
         _tk2dSprStar3Clipped.ClipRect = new Rect(0,0,1,0);
 
-        _fntScoreLabel.text = _appController.GetConfigTexts().getString(7);
+        _fntScoreLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_SCORE);
         _fntScore.text = _iScore.ToString();
 
         _fntBestScoreLabel.color = new Color32(142,144,146,255);
 
-        _fntBestScoreLabel.text = _appController.GetConfigTexts().getString(15);
+        _fntBestScoreLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_BEST_SCORE);
         _fntBestScore.text = _iScoreBest.ToString();
 
         
@@ -467,7 +467,7 @@ public class SceneGameOver : Scene {
             }
 
             if (_bPlayBest) {
-                _fntBestScoreLabel.text = _appController.GetConfigTexts().getString(11);
+                _fntBestScoreLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_NEW_RECORD);
                 _fntBestScoreLabel.color = new Color32(84,186,26,255);
                 _fntBestScore.text = string.Empty;
                 _components._goFntBestScoreLabel.GetComponent<Animation>().Play();
@@ -704,15 +704,15 @@ public class SceneGameOver : Scene {
         int decider = Random.Range(1,101);
         if (decider <= 40){
             PlayerPrefs.SetInt("bonusMove", PlayerPrefs.GetInt("bonusMove") + 1);
-            _txtRewardDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(33) + "</color> " + _appController.GetConfigTexts().getString(34);
+            _txtRewardDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(TextConfig._TEXT_EXTRA_MOVE) + "</color> " + _appController.GetConfigTexts().getString(TextConfig._TEXT_EXTRA_MOVE_DESC);
             _sprBooster.SetSprite("boost_active/1");
         } else if (decider <= 80){
             PlayerPrefs.SetInt("bonusDestroy", PlayerPrefs.GetInt("bonusDestroy") + 1);
-            _txtRewardDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(35) + "</color> " + _appController.GetConfigTexts().getString(36);
+            _txtRewardDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(TextConfig._TEXT_DESTROY) + "</color> " + _appController.GetConfigTexts().getString(TextConfig._TEXT_DESTROY_DESC);
             _sprBooster.SetSprite("boost_active/0");
         } else if (decider <= 100){
             PlayerPrefs.SetInt("bonusRandom", PlayerPrefs.GetInt("bonusRandom") + 1);
-            _txtRewardDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(37) + "</color> " + _appController.GetConfigTexts().getString(38);
+            _txtRewardDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(TextConfig._TEXT_BUG_INVASION) + "</color> " + _appController.GetConfigTexts().getString(TextConfig._TEXT_BUG_INVASION_DESC);
             _sprBooster.SetSprite("boost_active/2");
         }
     }

@@ -86,7 +86,7 @@ public class SceneGamePause : Scene
 
     void initscripts()
     {
-        _txtLabel.text = _appController.GetConfigTexts().getString(50);
+        _txtLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_PAUSE);
         _scrBtnRestart.Init();
         _scrBtnMusic.Init();
         _scrBtnInstr.Init();
@@ -188,9 +188,9 @@ public class SceneGamePause : Scene
     public void ShowConfirmationWindow()
     {
         if (restart) {
-            _components._goConfirmLabel.GetComponent<TMPro.TextMeshPro>().text = _appController.GetConfigTexts().getString(1);
+            _components._goConfirmLabel.GetComponent<TMPro.TextMeshPro>().text = _appController.GetConfigTexts().getString(TextConfig._TEXT_RESTART);
         }else {
-            _components._goConfirmLabel.GetComponent<TMPro.TextMeshPro>().text = _appController.GetConfigTexts().getString(3);
+            _components._goConfirmLabel.GetComponent<TMPro.TextMeshPro>().text = _appController.GetConfigTexts().getString(TextConfig._TEXT_BACKTOMENU);
         }
         _components._goConfirmWindow.SetActive(true);
         _components._goConfirmWindow.GetComponent<Animation>().Play("quitMoveUp");

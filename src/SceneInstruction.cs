@@ -93,17 +93,17 @@ public class SceneInstruction : Scene
     /// </summary>
     void setTexts()
     {
-        _fntTitle.text = _appController.GetConfigTexts().getString(2);
-        _fntAim.text = _appController.GetConfigTexts().getString(51);
-        _fntAimDesc.text = _appController.GetConfigTexts().getString(52);
-        _fntControls.text = _appController.GetConfigTexts().getString(53);
-        _fntControlsDesc.text = _appController.GetConfigTexts().getString(54);
-        _fntDestroy.text = _appController.GetConfigTexts().getString(35);
-        _fntDestroyDesc.text = _appController.GetConfigTexts().getString(36);
-        _fntMove.text = _appController.GetConfigTexts().getString(33);
-        _fntMoveDesc.text = _appController.GetConfigTexts().getString(34);
-        _fntRandom.text = _appController.GetConfigTexts().getString(37);
-        _fntRandomDesc.text = _appController.GetConfigTexts().getString(38);
+        _fntTitle.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_INSTRUCTIONS);
+        _fntAim.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_AIM);
+        _fntAimDesc.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_AIM_DESC);
+        _fntControls.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_CONTROLS);
+        _fntControlsDesc.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_CONTROLS_DESC);
+        _fntDestroy.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_DESTROY);
+        _fntDestroyDesc.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_DESTROY_DESC);
+        _fntMove.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_EXTRA_MOVE);
+        _fntMoveDesc.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_EXTRA_MOVE_DESC);
+        _fntRandom.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_BUG_INVASION);
+        _fntRandomDesc.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_BUG_INVASION_DESC);
     }
 
     /// <summary>

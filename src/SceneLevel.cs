@@ -82,7 +82,7 @@ public class SceneLevel : Scene
     /// </summary>
     void reloadTitle(int _iLevelNum)
     {                
-        _fntLevelTitle.text = _appController.GetConfigTexts().getString(5) + " " + TmpData._iLevelId;         
+        _fntLevelTitle.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_LEVEL) + " " + TmpData._iLevelId;         
     }
 
     public override void Show()

@@ -64,10 +64,10 @@ public class SceneLuckyWheel : Scene
         initComponents();
         initScripts();
 
-        _txtMainLabel.text = _appController.GetConfigTexts().getString(30);
-        _txtBtnSpinLabel.text = _appController.GetConfigTexts().getString(31);
-        _txtTopLabel.text = _appController.GetConfigTexts().getString(46);
-        _txtFirstSpin.text = _appController.GetConfigTexts().getString(48);
+        _txtMainLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_LUCKY_WHEEL);
+        _txtBtnSpinLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_SPIN);
+        _txtTopLabel.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_REWARD);
+        _txtFirstSpin.text = _appController.GetConfigTexts().getString(TextConfig._TEXT_FIRST_SPIN);
         // Captured after the components are looked up, because _sprMask is assigned in
         // initComponents.
         color = _sprMask.color;
@@ -185,17 +185,17 @@ public class SceneLuckyWheel : Scene
 
         if (_scrLuckyWheelController.GetTypeWon() == 0)
         {
-            _txtDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(35) + "</color> " + _appController.GetConfigTexts().getString(36);
+            _txtDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(TextConfig._TEXT_DESTROY) + "</color> " + _appController.GetConfigTexts().getString(TextConfig._TEXT_DESTROY_DESC);
             _tk2dSprBooster.SetSprite("boost_active/0");
         }
         else if (_scrLuckyWheelController.GetTypeWon() == 1)
         {
-            _txtDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(33) + "</color> " + _appController.GetConfigTexts().getString(34);
+            _txtDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(TextConfig._TEXT_EXTRA_MOVE) + "</color> " + _appController.GetConfigTexts().getString(TextConfig._TEXT_EXTRA_MOVE_DESC);
             _tk2dSprBooster.SetSprite("boost_active/1");
         }
         else if (_scrLuckyWheelController.GetTypeWon() == 2)
         {
-            _txtDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(37) + "</color> " + _appController.GetConfigTexts().getString(38);
+            _txtDesc.text = "<#994BB8>" + _appController.GetConfigTexts().getString(TextConfig._TEXT_BUG_INVASION) + "</color> " + _appController.GetConfigTexts().getString(TextConfig._TEXT_BUG_INVASION_DESC);
             _tk2dSprBooster.SetSprite("boost_active/2");
         }
 

@@ -67,7 +67,7 @@ public class SceneMenu : Scene
         initVars();
         initComponents();
         initscripts();
-        _components._goQuitLabel.GetComponent<TMPro.TextMeshPro>().text = _appController.GetConfigTexts().getString(4);
+        _components._goQuitLabel.GetComponent<TMPro.TextMeshPro>().text = _appController.GetConfigTexts().getString(TextConfig._TEXT_REALLY_QUIT);
     }
 
     void initVars()

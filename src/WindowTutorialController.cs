@@ -66,8 +66,8 @@ public class WindowTutorialController : MonoBehaviour
     {
         // Each text's size comes from the height stored for that same string id, so longer entries
         // can be given smaller text.
-        _fntRulesTitle.Size = _texts.getTextHeight(29);
-        _fntRulesTitle.Text = _texts.getString(29);
+        _fntRulesTitle.Size = _texts.getTextHeight(TextConfig._TEXT_RULES);
+        _fntRulesTitle.Text = _texts.getString(TextConfig._TEXT_RULES);
         
         // Only the first true mode flag is used. If no flag is set, the rules text keeps whatever
         // it showed before.
@@ -83,8 +83,8 @@ public class WindowTutorialController : MonoBehaviour
         }
         else if (_level._bModeBlocks)
         {
-            _fntRulesTxt.Size = _texts.getTextHeight (26);
-            _fntRulesTxt.Text = _texts.getString(26);
+            _fntRulesTxt.Size = _texts.getTextHeight (TextConfig._TEXT_RULES_BLOCK);
+            _fntRulesTxt.Text = _texts.getString(TextConfig._TEXT_RULES_BLOCK);
         }
         else if (_level._bModeTime)
         {
