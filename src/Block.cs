@@ -181,7 +181,7 @@ public class Block : MonoBehaviour {
         if (_itype - 1 >= 0)
         {
             // Types 1 to 3 map to sprites 2 down to 0, so type 3 uses sprite 0.
-            _tk2dBlockSprite.SetSprite("SPR_blocks/" + (2 - ((_itype - 1))));
+            _tk2dBlockSprite.SetSprite("SPR_blocks/" + (2 - (_itype - 1)));
         }
 
         // This checks the field _iType, not the parameter, and the two are the same at every call

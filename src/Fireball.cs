@@ -126,7 +126,7 @@ public class Fireball : MonoBehaviour
         _sprite.SetSprite("gulicky/" + rand);
         _psFireworks.startColor = _colors.getParticlesColor(rand);
         // Even or odd of 0..99 gives an even chance for either side.
-        _bLeft = Random.Range(0, 100) % 2 == 0 ? true : false;
+        _bLeft = Random.Range(0, 100) % 2 == 0;
         _bHappy = _bhappyM;
         _scrController.updateFireballsCount(1);
 

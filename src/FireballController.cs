@@ -107,7 +107,7 @@ public class FireballController : MonoBehaviour
     /// </summary>
     public bool isFireballsInProgress()
     {
-        return (_iTotalPlayingFireball == 0) ? false : true;
+        return _iTotalPlayingFireball != 0;
     }
 
     public void FreeFireballs()

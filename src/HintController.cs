@@ -354,7 +354,7 @@ public class HintController : MonoBehaviour
 
     bool isJewelSpectrum(int _iBonus)
     {
-        return (_iBonus == 3) ? true : false;
+        return _iBonus == 3;
     }
 
 }

@@ -513,8 +513,7 @@ public class Jewel: MonoBehaviour
 
             // Random glint random bonus behaviour
             case JewelState.wait:
-                int _iTmp = UnityEngine.Random.Range(0, 5000);
-                if ( _iTmp == 0)
+                if ( UnityEngine.Random.Range(0, 5000) == 0)
                 {
                     _components._goGlint.GetComponent<Animation>().Play();
                 }

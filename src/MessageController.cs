@@ -120,8 +120,7 @@ public class MessageController : MonoBehaviour
         reset();
         _bIsActive = true;
         
-        Hashtable _hashtableParamsRotation = null;
-        _hashtableParamsRotation = new Hashtable();
+        Hashtable _hashtableParamsRotation = new Hashtable();
         
         // An even or odd random number picks the spin direction, so the pop-up comes in from -180
         // or +180 degrees about equally often.
@@ -138,8 +137,7 @@ public class MessageController : MonoBehaviour
         
         iTween.ValueTo(gameObject, _hashtableParamsRotation);
 
-        Hashtable _hashtableParamsMove = null;
-        _hashtableParamsMove = new Hashtable();
+        Hashtable _hashtableParamsMove = new Hashtable();
         _hashtableParamsMove.Add("amount", new Vector3(0.0f,7.0f,-10.0f));
         _hashtableParamsMove.Add("delay", 0.6f);
         // No-more-moves rises and fades in 1.3 s instead of 2.0 s; both start after the 0.6 s
@@ -153,8 +151,7 @@ public class MessageController : MonoBehaviour
         
         iTween.MoveBy(gameObject, _hashtableParamsMove);
 
-        Hashtable _hashtableParamsAlpha = null;
-        _hashtableParamsAlpha = new Hashtable();
+        Hashtable _hashtableParamsAlpha = new Hashtable();
         _hashtableParamsAlpha.Add("from",new Color(1.0f ,1.0f ,1.0f ,1.0f));
         _hashtableParamsAlpha.Add("to",new Color(1.0f ,1.0f ,1.0f ,0.0f));
         _hashtableParamsAlpha.Add("delay", 0.6f);

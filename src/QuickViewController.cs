@@ -92,7 +92,7 @@ public class QuickViewController : MonoBehaviour {
 
 	//create each game tile
 	private void createTile(int _ix, int _iy, int _idx) {
-		_goGameTiles[_ix,_iy] = (GameObject)Instantiate(_components._goPrefTile, _configLevel._v3AllGameObjectPosition[_ix,_iy], transform.rotation);
+		_goGameTiles[_ix,_iy] = Instantiate(_components._goPrefTile, _configLevel._v3AllGameObjectPosition[_ix,_iy], transform.rotation);
 		_goGameTiles[_ix,_iy].name = "_tile/" + _idx;
 		_goGameTiles[_ix,_iy].transform.parent = _components._goContainerTiles.transform;
 
@@ -186,9 +186,7 @@ public class QuickViewController : MonoBehaviour {
 		Vector3 _gameobjectPosition = _configLevel._v3AllGameObjectPosition[_ix,_iy];
 		// The z value of -4 places the tile in front of the board, and only y receives the
 		// configurable offset.
-		Vector3 _v3NewV3Vector      = new Vector3(_gameobjectPosition.x, _gameobjectPosition.y + _fDefOffset, -4f);
-
-		return _v3NewV3Vector;
+		return new Vector3(_gameobjectPosition.x, _gameobjectPosition.y + _fDefOffset, -4f);
 	}
 
 	//return the number based on the actual viewed stage

@@ -154,8 +154,7 @@ public class ReshuffleController : MonoBehaviour
     
     private void playMessage()
     {
-        Hashtable _hashtableParamsRotation = null;
-        _hashtableParamsRotation = new Hashtable();
+        Hashtable _hashtableParamsRotation = new Hashtable();
         _hashtableParamsRotation.Add("from", -180f);
         _hashtableParamsRotation.Add("to", 0f);
         _hashtableParamsRotation.Add("time", 0.9f);
@@ -165,8 +164,7 @@ public class ReshuffleController : MonoBehaviour
         
         iTween.ValueTo(_goMessage, _hashtableParamsRotation);
 
-        Hashtable _hashtableParamsMove = null;
-        _hashtableParamsMove = new Hashtable();
+        Hashtable _hashtableParamsMove = new Hashtable();
         _hashtableParamsMove.Add("amount", new Vector3(0.0f,7.0f,0.0f));
         _hashtableParamsMove.Add("delay", 0.6f);
         _hashtableParamsMove.Add("time", 1.0f);
@@ -175,8 +173,7 @@ public class ReshuffleController : MonoBehaviour
         
         iTween.MoveBy(_goMessage, _hashtableParamsMove);
 
-        Hashtable _hashtableParamsAlpha = null;
-        _hashtableParamsAlpha = new Hashtable();
+        Hashtable _hashtableParamsAlpha = new Hashtable();
         _hashtableParamsAlpha.Add("from",new Color(1.0f ,1.0f ,1.0f ,1.0f));
         _hashtableParamsAlpha.Add("to",new Color(1.0f ,1.0f ,1.0f ,0.0f));
         _hashtableParamsAlpha.Add("delay", 0.6f);
@@ -366,7 +363,7 @@ public class ReshuffleController : MonoBehaviour
 
     public bool isProgress()
     {
-        return !(_eActualState == State.wait);
+        return _eActualState != State.wait;
     }
 
     void OnEnable()

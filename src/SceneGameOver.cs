@@ -258,7 +258,7 @@ public class SceneGameOver : Scene {
         // is set only when level 3 unlocks level 4 for the first time. OnEnable reads it on a
         // later showing.
         if (_bWin && TmpData._iLevelId+1<=TmpData._iTotalLevels && Data.LoadLevelScore(TmpData._iLevelId+1)<=0) {
-            Data.SaveLevelScore(TmpData._iLevelId+1,""+1,0);
+            Data.SaveLevelScore(TmpData._iLevelId+1,"1",0);
             if (PlayerPrefs.GetInt("firstLuckyWheel",0)==0 && TmpData._iLevelId==3){
                 PlayerPrefs.SetInt("firstLuckyWheel",1);
             }
@@ -638,7 +638,7 @@ public class SceneGameOver : Scene {
             _components._goBtnLevels.SetActive(false);
             _components._goBtnNextOrRestart.SetActive(false);
             _components._goBtnRestartOrHome.SetActive(false);
-            _components._goSprLabel.transform.localScale = new Vector3(1f, 1f, 1f);
+            _components._goSprLabel.transform.localScale = Vector3.one;
             StartCoroutine(showLuckyWheel());
         }
     }

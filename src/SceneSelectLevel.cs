@@ -66,7 +66,7 @@ public class SceneSelectLevel : Scene
 		Vector3 _vCurrLevelPos = new Vector3(2.5f, 2.5f, 0.2f);
 		
 		for(int i = 0; i < TmpData._iTotalLevels; i++) {
-			GameObject _goTempLevel = (GameObject)Object.Instantiate(_goLevelPrefab);
+			GameObject _goTempLevel = Object.Instantiate(_goLevelPrefab);
 			
 			_goTempLevel.name = (_iCounter+1) + ".BtnLevel";
 			
@@ -81,7 +81,7 @@ public class SceneSelectLevel : Scene
 				_vCurrLevelPos += new Vector3(2.5f, 0, 0);
 			}
 			_goTempLevel.transform.localPosition = _vCurrLevelPos;
-			_goTempLevel.transform.localScale = new Vector3(1f, 1f, 1f);
+			_goTempLevel.transform.localScale = Vector3.one;
 			
 			// Writes into an existing array, which must hold at least TmpData._iTotalLevels
 			// entries or indexing throws.

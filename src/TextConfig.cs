@@ -235,7 +235,6 @@ public class TextConfig : MonoBehaviour {
 		}
 	}
 
-    [SerializeField]
     public void loadConfig(TextConfigData _dataTexts) {
     	_configTexts = _dataTexts;
 
@@ -285,7 +284,7 @@ public class TextConfig : MonoBehaviour {
 		if(!_iTmpIdx.Equals("NaN")) {
 			string[] _textHeight = _sTmpText.Split('~');
 			if(_textHeight.Length > 1)
-				float.TryParse("" + _textHeight[1], out _fHeight);
+				float.TryParse(_textHeight[1], out _fHeight);
 		}
 
 		return _fHeight;
