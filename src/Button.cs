@@ -8,8 +8,7 @@ using System.Collections;
 public class Button : AudioVideoComponent {
 
 	/// <summary>
-	/// Never set in the shown code, so parameterless Pressed plays no sound unless a subclass sets
-	/// it.
+	/// Never set, so parameterless Pressed plays no sound.
 	/// </summary>
 	private bool	_bEnableSounds;
 	private bool	_bIsShowed;

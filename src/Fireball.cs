@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using static Data;
 
 /// <summary>
-/// Clips for one fireball; only _show and _hide are played by the shown code.
+/// Clips for one fireball; only _show and _hide are played.
 /// </summary>
 [System.Serializable]
 public class AnimFireballInfo

@@ -810,13 +810,13 @@ public class Jewel: MonoBehaviour
 
         for (int i = _iTmpY; i >= _confGame._iStartValue; i--)
         {
-            // Check is y position out of the game board?
+            // Check is x position out of the game board?
             if (!_gameController.isPossiblePosX(_iTmpX))
             {
                 continue;
             }
 
-            // Check is x position out of the game board?
+            // Check is y position out of the game board?
             if (!_gameController.isPossiblePosY(i))
             {
                 continue;
@@ -929,13 +929,13 @@ public class Jewel: MonoBehaviour
     // Check the below jewels only
     private bool fallDownSideIsEnable(int _ix, int _iy)
     {
-        // Is y position out of the game board?
+        // Is x position out of the game board?
         if (!_gameController.isPossiblePosX(_ix))
         {
             return false;
         }
 
-        // Is x position out of the game board?
+        // Is y position out of the game board?
         if (!_gameController.isPossiblePosY(_iy))
         {
             return false;

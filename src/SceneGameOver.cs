@@ -86,7 +86,7 @@ public class SceneGameOver : Scene {
     int _iStarsShown;
     int _iTmpScore;
     /// <summary>
-    /// Assigned here and read nowhere in the shown code.
+    /// Assigned here and read nowhere.
     /// </summary>
     int _iTmpScoreDelimiter=2;
 

@@ -161,7 +161,7 @@ public class WindowGoalController : MonoBehaviour
     }
 
     /// <summary>
-    /// Has no callers here and is private, so it is presumably meant to run as an animation event.
+    /// Runs as an animation event: no code calls it.
     /// A non-zero "music" preference mutes it.
     /// </summary>
     private void PlaySwooshEvent()
